@@ -1,0 +1,9 @@
+namespace Innemodul {
+
+
+    /// <summary>
+    /// Måletyper som er semantisk forskjellige
+    /// </summary>
+    public enum enSpektertype { Leq=0, LAmax=1, R=2 }
+
+}
