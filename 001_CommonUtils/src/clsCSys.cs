@@ -72,6 +72,14 @@ namespace CommonUtils
 			}
 			return 0;
 		}
+		public static int GetCSystemFromDescription(string Desc) {
+			// Returns 0 when no description matches, as GetCSystemFromTag does.
+			if (Desc == null) return 0;
+			foreach (clsCSys csys in clsCSys.liste) {
+				if (csys.disp == Desc) return csys.val;
+			}
+			return 0;
+		}
 		#endregion
 	}
 }
