@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Data.OleDb;
+using System.Data;
 
 using CommonUtils;
 using ZedGraph;
@@ -13,13 +13,15 @@ namespace Innemodul
     /// Delete and insert in batches to speed up the process.
     /// Delete used when many rows need to be deleted before inserting new values
     /// Insert used when many rows need to be inserted without deletion
+    /// The commands run on the clsDataIO connection, within the given transaction, with the ids
+    /// as parameters.
     /// </summary>
-    class BatchInserterDeleter<PKType>
+    class DBBatchInserterDeleter<PKType>
     {
         /// <summary>
         /// Insert "all" values in table
         /// </summary>
-        public static bool InsertIDBatch(OleDbConnection oleDbConnection, OleDbTransaction trans, 
+        public static bool InsertIDBatch(clsDataIO dbconn, IDbTransaction trans, 
             string tabname, List<PKType> Ids, 
             clsSignal Signal, ref Boolean Avbryt)
         {
@@ -33,7 +35,7 @@ namespace Innemodul
                 // insert using batches
                 if (Ids.Count > batchSize) 
                 {
-                    OleDbCommand batchInsertRowCommand = CreateInsertIDCommand(oleDbConnection, trans,
+                    IDbCommand batchInsertRowCommand = CreateInsertIDCommand(dbconn, trans,
                         tabname, batchSize);
                     // The number of full batches is Ids.Count / batchSize. With 1250 ids and a
                     // size of 500, two batches run and 250 ids are left for the remainder command.
@@ -44,7 +46,7 @@ namespace Innemodul
                             // totInsCount carries on across batches and into the remainder, so
                             // each id is bound exactly once and in list order.
                             PKType id = Ids[totInsCount];
-                            batchInsertRowCommand.Parameters[insCount].Value = id;
+                            ((IDataParameter)batchInsertRowCommand.Parameters[insCount]).Value = id;
                             totInsCount++;
                         }
                         batchInsertRowCommand.ExecuteNonQuery();
@@ -74,12 +76,12 @@ namespace Innemodul
                     {
                         // The remainder gets its own command sized to leftCount. The full-size
                         // command would have unbound parameters left over.
-                        OleDbCommand leftInsertRowCommand = CreateInsertIDCommand(oleDbConnection, trans,
+                        IDbCommand leftInsertRowCommand = CreateInsertIDCommand(dbconn, trans,
                         tabname, leftCount);
                         for (insCount = 0; insCount < leftCount; insCount++)
                         {
                             PKType id = Ids[totInsCount];
-                            leftInsertRowCommand.Parameters[insCount].Value = id;
+                            ((IDataParameter)leftInsertRowCommand.Parameters[insCount]).Value = id;
                             totInsCount++;
                         }
                         leftInsertRowCommand.ExecuteNonQuery();
@@ -100,107 +102,84 @@ namespace Innemodul
             }
         }
 
-        public static bool DeleteIDBatch(OleDbConnection oleDbConnection, OleDbTransaction trans, string tabname, List<PKType> Ids, 
-            clsSignal Signal, ref Boolean Avbryt)
+        /// <summary>
+        /// Delete the rows with the given ids from table, in batches of delBatchSize ids, within
+        /// trans. An error is thrown to the caller, who names the table and rolls back.
+        /// </summary>
+        public static void DeleteIDBatch(clsDataIO dbconn, IDbTransaction trans, string tabname, List<PKType> Ids, 
+            int delBatchSize)
         {
-            bool ret = true;
-            try
+            // The callers pass 500 (delete in smaller batch) instead of
+            // clsDatabase.CurrBatchSize. Every id becomes one placeholder in a single IN list.
+            int totDelCount = 0;
+            int delCount;
+            if (Ids.Count > delBatchSize)
             {
-                // Deletes use a fixed batch of 500 instead of clsDatabase.CurrBatchSize. Every id
-                // becomes one placeholder in a single IN list.
-                int delBatchSize = 500;                 // delete in smaller batch
-                int totDelCount = 0;
-                int delCount;
-                if (Ids.Count > delBatchSize)
+                IDbCommand batchDeleteLineCommand = CreateDeleteIDCommand(dbconn, trans,
+                    tabname, delBatchSize);
+                // With 1100 ids this runs two batches of 500 and then deletes the remaining
+                // 100 in one command.
+                for (int delBatchCount = Ids.Count / delBatchSize; delBatchCount > 0; delBatchCount--)
                 {
-                    OleDbCommand batchDeleteLineCommand = CreateDeleteIDCommand(oleDbConnection, trans,
-                        tabname, delBatchSize);
-                    // With 1100 ids this runs two batches of 500 and then deletes the remaining
-                    // 100 in one command.
-                    for (int delBatchCount = Ids.Count / delBatchSize; delBatchCount > 0; delBatchCount--)
+                    for (delCount = 0; delCount < delBatchSize; delCount++)
                     {
-                        for (delCount = 0; delCount < delBatchSize; delCount++)
-                        {
-                            PKType id = Ids[totDelCount];
-                            batchDeleteLineCommand.Parameters[delCount].Value = id;
-                            totDelCount++;
-                        }
-                        batchDeleteLineCommand.ExecuteNonQuery();
-
-                        // The stop check matches the insert path: a stop request ends the loop
-                        // after a completed batch and skips the remainder.
-                        lock (clsInMod.SignalLock)
-                        {
-                            if (Signal.StoppIO.stoppSignal == enuStoppSignal.Stopp)
-                            {
-                                Avbryt = true;
-                                ret = false;
-                                break;
-                            }
-                        }
+                        PKType id = Ids[totDelCount];
+                        ((IDataParameter)batchDeleteLineCommand.Parameters[delCount]).Value = id;
+                        totDelCount++;
                     }
+                    batchDeleteLineCommand.ExecuteNonQuery();
                 }
-                if (!Avbryt)
+                batchDeleteLineCommand.Dispose();
+            }
+            // delete rest
+            int leftDelete = Ids.Count - totDelCount;
+            if (leftDelete > 0)
+            {
+                IDbCommand leftDelCommand = CreateDeleteIDCommand(dbconn, trans,
+                tabname, leftDelete);
+                for (delCount = 0; delCount < leftDelete; delCount++)
                 {
-                    // delete rest
-                    int leftDelete = Ids.Count - totDelCount;
-                    if (leftDelete > 0)
-                    {
-                        OleDbCommand leftDelCommand = CreateDeleteIDCommand(oleDbConnection, trans,
-                        tabname, leftDelete);
-                        for (delCount = 0; delCount < leftDelete; delCount++)
-                        {
-                            PKType id = Ids[totDelCount];
-                            leftDelCommand.Parameters[delCount].Value = id;
-                            totDelCount++;
-                        }
-                        leftDelCommand.ExecuteNonQuery();
-                    }
+                    PKType id = Ids[totDelCount];
+                    ((IDataParameter)leftDelCommand.Parameters[delCount]).Value = id;
+                    totDelCount++;
                 }
-                return ret;
-          }
-          catch (Exception e)
-          {
-              lock (clsInMod.SignalLock)
-              {
-                  CU.SetError(Signal.ErrorQueue, e, "Feil ved sletting av rader fra tabell '" + tabname + "'", 
-                      "InModDatabase");
-              }
-              return false;
-          }
-
+                leftDelCommand.ExecuteNonQuery();
+                leftDelCommand.Dispose();
+            }
         }
 
         /// <summary>
         /// Builds one prepared command with batchSize separate single-column inserts into tabname,
         /// all run within trans.
         /// </summary>
-        public static OleDbCommand CreateInsertIDCommand(OleDbConnection oleDbConnection, OleDbTransaction trans, 
+        public static IDbCommand CreateInsertIDCommand(clsDataIO dbconn, IDbTransaction trans, 
             string tabname, int batchSize) 
         {
-            OleDbCommand batchInsertLineCommand = oleDbConnection.CreateCommand();
+            IDbCommand batchInsertLineCommand = dbconn.conn.CreateCommand();
             batchInsertLineCommand.Transaction = trans;
             // compose batch insert command string
             StringBuilder commStr = new StringBuilder();
             for (int i = 0; i < batchSize; i++)
             {
-                commStr.Append("insert into " + tabname + " values (?); ");
+                // Each statement names its own parameter (@id0, @id1, ...): SQLite binds a
+                // positional ? only within one statement.
+                commStr.Append("insert into " + tabname + " values (@id" + i.ToString() + "); ");
                 // The key type is checked once per placeholder. Any type other than byte[] or long
                 // throws here, and the callers report that as a failure.
                 if (typeof(PKType) == typeof(byte[]))
                 {
-                    batchInsertLineCommand.Parameters.Add("?", OleDbType.Binary, 16);
+                    batchInsertLineCommand.Parameters.Add(IDParameter(batchInsertLineCommand, DbType.Binary, 16, "@id" + i.ToString()));
                 }
                 else if (typeof(PKType) == typeof(long))
                 {
-                    batchInsertLineCommand.Parameters.Add("?", OleDbType.Integer);
+                    batchInsertLineCommand.Parameters.Add(IDParameter(batchInsertLineCommand, DbType.Int64, 0, "@id" + i.ToString()));
                 } 
                 else
                 {
                     throw new ApplicationException("Unknown primary key type " + typeof(PKType).ToString());
                 }
             }
-            // Only the trailing space is trimmed, so the text ends in "(?);". One positional
+            // Only the trailing space is trimmed, so the text ends in "(@idN);". One named
             // parameter is added per statement, so the parameter count equals batchSize.
             commStr.Remove(commStr.Length - 1, 1);
             batchInsertLineCommand.CommandText = commStr.ToString();
@@ -214,10 +193,10 @@ namespace Innemodul
         /// Builds one prepared delete that matches batchSize ids in the id column, run within
         /// trans.
         /// </summary>
-        public static OleDbCommand CreateDeleteIDCommand(OleDbConnection oleDbConnection, OleDbTransaction trans, 
+        public static IDbCommand CreateDeleteIDCommand(clsDataIO dbconn, IDbTransaction trans, 
             string tabname, int batchSize)
         {
-            OleDbCommand batchDeleteLineCommand = oleDbConnection.CreateCommand();
+            IDbCommand batchDeleteLineCommand = dbconn.conn.CreateCommand();
             batchDeleteLineCommand.Transaction = trans;
             // use "in" statement when deleting
             StringBuilder commStr = new StringBuilder("delete from " + tabname + " where id in (");
@@ -227,11 +206,11 @@ namespace Innemodul
                 commStr.AppendFormat(paramSt);
                 if (typeof(PKType) == typeof(byte[]))
                 {
-                    batchDeleteLineCommand.Parameters.Add(paramSt, OleDbType.Binary, 16);
+                    batchDeleteLineCommand.Parameters.Add(IDParameter(batchDeleteLineCommand, DbType.Binary, 16, null));
                 }
                 else if (typeof(PKType) == typeof(long))
                 {
-                    batchDeleteLineCommand.Parameters.Add(paramSt, OleDbType.Integer);
+                    batchDeleteLineCommand.Parameters.Add(IDParameter(batchDeleteLineCommand, DbType.Int64, 0, null));
                 }
                 else
                 {
@@ -245,6 +224,19 @@ namespace Innemodul
             batchDeleteLineCommand.CommandText = commStr.ToString();
             batchDeleteLineCommand.Prepare();
             return batchDeleteLineCommand;
+        }
+
+        /// <summary>
+        /// One id parameter of the command, of type typ (size: bytes of a binary id), named
+        /// name, or positional (?) when name is null.
+        /// </summary>
+        private static IDbDataParameter IDParameter(IDbCommand cmd, DbType typ, int size, string name)
+        {
+            IDbDataParameter p = cmd.CreateParameter();
+            if (name != null) p.ParameterName = name;
+            p.DbType = typ;
+            if (size > 0) p.Size = size;
+            return p;
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Innemodul {
     /// <summary>
     /// Databasebrede karakteriseres av hvor mange felt som er med; trenger man få felt, så er det raskere med liten bredde
     /// </summary>
-    public enum enDatabredde { Liste=10, Støy=20, Full=50, SpørBruker=98, Irrelevant=99 };
+    public enum enDatabredde { Liste=10, Støy=20, Full=50, SpørBruker=98, Irrelevant=99, Sammendrag=Liste, Medium=Støy, Utvidet=Støy, B1=Støy, CompleteModel=Støy, LUK=Støy, Send=Støy, basis=Støy, Komplett=Støy, Hybrid=Støy, Bred=Full, Fire=Full, Alt=Full, Double=Full, MedBildedata=Full, BredTabell=Full, BredEksport=Irrelevant };
 
     /// <summary>
     /// Henter feltnavn, felttyper og feltlengder for en gitt databasebredde
@@ -30,7 +30,7 @@ namespace Innemodul {
     /// Med enDBop.BeholdIDB vil de 3 andre felta bli fylt med verdier fra databasen ved oppstart av MetodeM. 
     /// Dette benyttes ikke i denne tilpasningen.
     /// </summary>
-    public enum enDBop { OverskrivIDB=0, BeholdIDB=1 };
+    public enum enDBop { OverskrivIDB=0, BeholdIDB=1, SkrivTilIDB=OverskrivIDB };
 
     /// <summary>
     /// Et sett hvor mye som endres: UkjentStatus-> Fel, ingen skal merkes slik; 
@@ -42,7 +42,7 @@ namespace Innemodul {
     /// <summary>
     /// Benyttes m.h.p. å avgjøre hvilke datafelt som er relevante for kalkulasjon
     /// </summary>
-    public enum enFletting { NullstillErstatt=0, Erstatt=1, Oppdater=2, Vask=3, Tilføy=4, Manuell = 9, SpørBruker=10, Irrelevant = 99 };
+    public enum enFletting { NullstillErstatt=0, Erstatt=1, Oppdater=2, Vask=3, Tilføy=4, Manuell = 9, SpørBruker=10, Irrelevant = 99, Bytt = NullstillErstatt, PostVask = Vask, Pre = SpørBruker, IngenFletting = Irrelevant, Ingen = Irrelevant };
 
     /// <summary>
     /// Enable two-way SOSI <-> Norgeskart conversions
@@ -82,18 +82,24 @@ namespace Innemodul {
         /// <summary>
         /// Lag en drøss med nye tabeller i ByggDB
         /// </summary>
-        ByggDB_CREATE = 7
+        ByggDB_CREATE = 7,
+
+        // Andre navn brukt av kallerne (aliaser)
+        ByggDB_EXP = ByggDB,
+        GetDB = ByggDB,
+        StoreDB = TIL_ByggDB,
+        ImportDB = ByggDB_IMP
     }
 
     /// <summary>
     /// Data som IKKE vises, men som inneholder viktige metadata om forskjellige konfigurasjonselementer
     /// </summary>
-    public enum enBildeKlasse { Ukjent = 0, Tegning = 1, Foto = 2, Kart = 3, UtendørsSituasjon = 4, Uteplass = 5, UtendørsSkjerming = 6, Annet = 99 };
+    public enum enBildeKlasse { Ukjent = 0, Tegning = 1, Foto = 2, Kart = 3, UtendørsSituasjon = 4, Uteplass = 5, UtendørsSkjerming = 6, Annet = 99, KONSTRUKSJON = Tegning };
 
     /// <summary>
     /// Filformat for bilder
     /// </summary>
-    public enum enBildeType { JPEG = 0, GIF = 1, PNG = 2, BMP = 3, TIFF = 4, WMF = 5, EMF = 6, EXIF = 7, Annet = 99, _NUM = 999 };
+    public enum enBildeType { JPEG = 0, GIF = 1, PNG = 2, BMP = 3, TIFF = 4, WMF = 5, EMF = 6, EXIF = 7, Annet = 99, _NUM = 999, JPG = JPEG, TIF = TIFF };
 
     #endregion Definisjoner
 }  //  End namespace

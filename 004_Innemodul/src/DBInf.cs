@@ -3,11 +3,13 @@ using System.ComponentModel;
 
 namespace Innemodul
 {
+#if false // enDBConntype bygges fra enDBConntype.cs
     public enum enDBConntype
     {
         NetPort,
         NetPipe
     };
+#endif
 
     /// <summary>
     /// Signed-in user. Each setter raises PropertyChanged only when the value actually changes.
@@ -112,6 +114,13 @@ namespace Innemodul
         private int    PortNo           = 1521;          // Live
         private bool   PassRequired     = false;                 // Live
         private enDBConntype ConnType   = enDBConntype.NetPort; // Live
+        private string UserId           = "";              // Live
+        /// <summary>
+        /// NonSerialized, as in BrukerInf: the password is kept out of settings.dat, so after
+        /// loading this field is null until the setter is used.
+        /// </summary>
+        [NonSerialized] private string Password = "";      // Live
+        private string Provider         = "";              // Live
 
         public string filename
         {
@@ -198,6 +207,54 @@ namespace Innemodul
                 {
                     ConnType = value;
                     NotifyPropertyChanged("connType");
+                }
+            }
+        }
+
+        public string userId
+        {
+            get { return UserId; }
+            set
+            {
+                if (UserId != value)
+                {
+                    if (value == null)
+                        UserId = "";
+                    else
+                        UserId = value;
+                    NotifyPropertyChanged("userId");
+                }
+            }
+        }
+
+        public string password
+        {
+            get { return Password; }
+            set
+            {
+                if (Password != value)
+                {
+                    if (value == null)
+                        Password = "";
+                    else
+                        Password = value;
+                    NotifyPropertyChanged("password");
+                }
+            }
+        }
+
+        public string provider
+        {
+            get { return Provider; }
+            set
+            {
+                if (Provider != value)
+                {
+                    if (value == null)
+                        Provider = "";
+                    else
+                        Provider = value;
+                    NotifyPropertyChanged("provider");
                 }
             }
         }

@@ -1,4 +1,4 @@
-using NorsykModuler;
+using static CommonUtils.dataset1;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using GeoUtils;
-using Innesonen;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

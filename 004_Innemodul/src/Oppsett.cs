@@ -6,7 +6,6 @@ using System.Collections.Concurrent;
 using System.Windows.Forms;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Data;
-using ExtensionMethods;
 
 namespace Innemodul
 {
@@ -14,6 +13,15 @@ namespace Innemodul
 	[Serializable]
 	public class Oppsett : OppsettB
 	{
+		///<summary>Brukeropplysningene (første del av settings.dat)</summary>
+		public BrukerInf bruker = new BrukerInf();
+		///<summary>Databaseoppsettet (andre del av settings.dat)</summary>
+		public DBInf dbinfo = new DBInf();
+		///<summary>Samme brukeropplysninger som bruker</summary>
+		public BrukerInf Bruker { get { return bruker; } set { bruker = value; } }
+		///<summary>Samme databaseoppsett som dbinfo</summary>
+		public DBInf DBinfo { get { return dbinfo; } set { dbinfo = value; } }
+
 		///<summary>Lager nytt objekt med standard oppsett</summary>
 		public Oppsett(): base(Application.ProductName)
 		{

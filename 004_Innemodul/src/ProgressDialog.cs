@@ -10,10 +10,10 @@ namespace Innemodul {
     /// <summary>
     /// Metodekallenes tilbakemelding på status som en delegat
     /// </summary>
-    public delegate void SetProgMsgCallback(CommonUtils.typProgress Info);
+    public delegate void SetProgMsgCallback(typProgress Info);
 
     /// <summary>
     /// Metodekallenes mottar hendelser som en delegat
     /// </summary>
-    public delegate void dlgOnMessageEventHandler(ConcurrentQueue<CommonUtils.typError> ErrorMessages, Queue<CommonUtils.typProgress> ProgressMessages);
+    public delegate void dlgOnMessageEventHandler(ConcurrentQueue<CommonUtils.typError> ErrorMessages, Queue<typProgress> ProgressMessages);
 }  //  End namespace

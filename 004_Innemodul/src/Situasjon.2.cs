@@ -16,7 +16,7 @@ namespace Innemodul {
     /// <summary>
     /// Definerer støykategoriene
     /// </summary>
-    public enum enBrukskategori { Ukjent = 0, Bolig = 1, SkoleBarnehage = 2, SykehusEldreInst = 3, IkkeStøyfølsom = 98, AnnenStøyfølsom = 99};
+    public enum enBrukskategori { Ukjent = 0, Bolig = 1, SkoleBarnehage = 2, SykehusEldreInst = 3, IkkeStøyfølsom = 98, AnnenStøyfølsom = 99, Ingen = Ukjent};
     /// <summary>
     /// The numeric values may be stored or compared, so existing members keep their numbers and new
     /// ones are added after PåVeggen.

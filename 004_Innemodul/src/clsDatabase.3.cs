@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.Common;
 using System.Windows.Forms;
 using CommonUtils;
-using Innemodul.Properties;
 
 namespace Innemodul
 {

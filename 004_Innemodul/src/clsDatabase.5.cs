@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using GeoUtils;
 using CommonUtils;
-using CommonUtils.Algorithms;
 
 
 namespace Innemodul
@@ -148,7 +147,7 @@ namespace Innemodul
         /// <param name="connstr">Compete DB connect string - if missing use program setting</param>
         /// <param name="RecreateDBFile">If database is a file (access, sqlite), then recreate database file (erase and start on scratch)</param>
         /// <returns>true if operation was successful</returns>
-        public static bool ConnectToDB(out clsDataIO dbconn, out enDBSystem dbtype, clsSignal Signal, string connstr, int RecreateDBFile)
+        public static bool ConnectToDB(out clsDataIO dbconn, out enDBSystem dbtype, clsSignal Signal, string connstr, int RecreateDBFile = -1)
         {
             dbconn = new clsDataIO();
             dbtype = enDBSystem.Unknown;

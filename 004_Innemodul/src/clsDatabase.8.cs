@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Odbc;
 using System.Windows.Forms;
-using CommonUtils.StringUtilities;
 using CommonUtils;
-using MapSuiteCore;
 using GeoUtils;
 
 namespace Innemodul

@@ -463,7 +463,7 @@ namespace Innemodul
 
                     oprasjon = "DB Lagre data";
                     var result2 = -1;
-                    Konfigurasjon dbKonfig;
+                    Konfigurasjon dbKonfig = null;
                     // Only the minor version is captured here, and the major version is discarded.
                     result = result && HentDBKonfig(out dbKonfig, out int _, out int DBverS, InModSignal, connstr);
                     result = result && LagreBygninger(arbeid, dbKonfig, bredde, ForceIt, InModSignal, connstr, out result2);

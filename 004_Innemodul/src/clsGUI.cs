@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using CommonUtils;
-using Geometri;
-using ExtensionMethods;
 using System.Windows.Forms;
 
 namespace Innemodul

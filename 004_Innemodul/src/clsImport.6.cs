@@ -72,7 +72,7 @@ namespace Innemodul
         // between queries and before each building.
         lock (clsInMod.SignalLock)
         {
-          if (Signal.StoppIO.stoppSignal == CommonUtils.enuStoppSignal.Avbryt)
+          if (Signal.StoppIO.stoppSignal == enuStoppSignal.Abort)
           {
             Avbryt = true;
             return false;
@@ -94,7 +94,7 @@ namespace Innemodul
         }
         lock (clsInMod.SignalLock)
         {
-          if (Signal.StoppIO.stoppSignal == CommonUtils.enuStoppSignal.Avbryt)
+          if (Signal.StoppIO.stoppSignal == enuStoppSignal.Abort)
           {
             Avbryt = true;
             return false;
@@ -116,7 +116,7 @@ namespace Innemodul
         }
         lock (clsInMod.SignalLock)
         {
-          if (Signal.StoppIO.stoppSignal == CommonUtils.enuStoppSignal.Avbryt)
+          if (Signal.StoppIO.stoppSignal == enuStoppSignal.Abort)
           {
             Avbryt = true;
             return false;
@@ -140,7 +140,7 @@ namespace Innemodul
         }
         lock (clsInMod.SignalLock)
         {
-          if (Signal.StoppIO.stoppSignal == CommonUtils.enuStoppSignal.Avbryt)
+          if (Signal.StoppIO.stoppSignal == enuStoppSignal.Abort)
           {
             Avbryt = true;
             return false;
@@ -165,7 +165,7 @@ namespace Innemodul
         {
           lock (clsInMod.SignalLock)
           {
-            if (Signal.StoppIO.stoppSignal == CommonUtils.enuStoppSignal.Avbryt)
+            if (Signal.StoppIO.stoppSignal == enuStoppSignal.Abort)
             {
               Avbryt = true;
               return false;
@@ -644,7 +644,7 @@ namespace Innemodul
         {
           // The error is reported on the signal queues and the method returns false, so callers
           // have to check the result.
-          Signal.MsgQueue.Enqueue(new CommonUtils.typProgress("Matrikkel Import", "Lasting av data fra matrikkel avbrutt pga feil", 0.0f, TimeSpan.Zero, false));
+          Signal.MsgQueue.Enqueue(new typProgress("Matrikkel Import", "Lasting av data fra matrikkel avbrutt pga feil", 0.0f, TimeSpan.Zero, false));
           CommonUtils.CU.SetError(Signal.ErrorQueue, ex, "Feil ved lasting av data fra matrikkel", ModName);
         }
         flag = false;

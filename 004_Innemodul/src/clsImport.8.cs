@@ -1,6 +1,5 @@
 using CommonUtils;
 using GeoUtils;
-using IXREMEX.NorStoy.EncryptionLib;
 using System;
 using System.Collections.Generic;
 using System.Data;

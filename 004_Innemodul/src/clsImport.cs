@@ -161,7 +161,7 @@ namespace Innemodul
         /// 'TilSituasjon1' eller 'TilSituasjon2' ('') når ingen av disse flettemetodene velges.
         /// 'PUNKT-OVER-SITUASJONSNAVN[; Neste flettedirektiv...]', f.eks.: '2021; 2025' </param>
         /// <param name="IsBatch">Ja når kalkulator-skallet er på batch-modus</param>
-        public void OnImport(enImpSource src, enFletting fletting, enDatabredde bredde, string filnavn, string sitcopy, int idxS, int idxE, bool IsBatch)
+        public void OnImport(enImpSource src, enFletting fletting, enDatabredde bredde, string filnavn, string sitcopy, int idxS = -1, int idxE = -1, bool IsBatch = false)
         {
             // Datadeklarasjoner
             Hashtable dt = new Hashtable();

@@ -102,7 +102,6 @@ namespace Innemodul
         public clsDatabase Database;
         public clsImport Import;
         public clsRapport Rapport;
-        public clsSammenligne Sammenligne;
         public clsGUI GUI;
         public frmByggTabell ByggTabell;
         public frmByggDetaljer ByggDetaljer;
@@ -1194,7 +1193,7 @@ namespace Innemodul
         /// claims the slot relies on the started operation, or on RunWorkerCompleted/SlettAlt, to
         /// set it back to Continue.
         /// </summary>
-        public bool GetIOLock(string What, string Modul, bool FlagError)
+        public bool GetIOLock(string What, string Modul, bool FlagError = true)
         {
             lock (clsInMod.SignalLock)
             {
@@ -2387,7 +2386,7 @@ namespace Innemodul
                                         HarTT(TT, "LokSkjerm") + HarTT(TT, "VegSkjerm") + HarTT(TT, "Voll") + HarTT(TT, "TrafReg") + HarTT(TT, "Vegdekke") +
                                         HarTT(TT, "IsolUte") + HarTT(TT, "IsolInne") + HarTT(TT, "Vindu") + HarTT(TT, "Ventil") + HarTT(TT, "BalVent") +
                                         "\t" + Sum.sumKostnader.ToString("N0") + "\t" +
-                                        br.bruksenhetsnummer + "\t" + br.brukskategori.ToString() + "\t" + (antall * br.antallPersoner).ToString("N2") + "\t" + Sum.SPI.ToString("N2") + "\t" + Sum.PSP.ToString("N2") + "\t" +
+                                        br.bruksenhetsnummer + "\t" + (br.brukskategori == enBrukskategori.Ukjent ? nameof(enBrukskategori.Ukjent) : br.brukskategori.ToString()) + "\t" + (antall * br.antallPersoner).ToString("N2") + "\t" + Sum.SPI.ToString("N2") + "\t" + Sum.PSP.ToString("N2") + "\t" +
                                         UteHåi + "\t" + UteLäv + "\t" + Pos + "\t" + Bp + IneHøi);
                     }
                 }

@@ -6,7 +6,6 @@ using System.Data.Odbc;
 using CommonUtils;
 using GeoUtils;
 using System.ComponentModel;
-using DBUtils;
 using ThinkGeo.MapSuite.Core;
 
 namespace Innemodul

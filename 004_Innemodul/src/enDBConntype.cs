@@ -5,6 +5,22 @@ namespace Innemodul {
     public enum enDBConntype {
         File,
         ConnString,
-        NetPort
+        NetPort,
+
+        // Tilkoblingstypene ConnectToDB og GetDBDescription (clsDatabase.5.cs) skiller mellom;
+        // hver kategori over deles i to med hver sin verdi
+        Access = File,
+        SQLite = 3,
+        Connect = ConnString,
+        ADOdotNET = 4,
+        OracleDB = NetPort,
+        OraOleDb = 5,
+
+        // Navn brukt av hovedvinduet (aliaser for de samme seks verdiene)
+        MDB = Access,
+        ODBC = Connect,
+        ADO = ADOdotNET,
+        ODP = OracleDB,
+        ODP_EXP = OraOleDb
     }
 }

@@ -335,6 +335,7 @@ namespace Innemodul
                 InMod.WaitForIOLockRelease();
             }
         }
+#if false // Dispose(bool) is defined in frmByggDetaljer.Designer.cs
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -343,5 +344,6 @@ namespace Innemodul
             }
             base.Dispose(disposing);
         }
+#endif
     }
 }

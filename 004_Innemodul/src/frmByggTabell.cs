@@ -5,7 +5,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
-using SVV.NorStoy.EncryptionLib;
 using GeoUtils;
 using System.Linq;
 using Microsoft.VisualBasic;

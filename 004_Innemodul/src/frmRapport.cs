@@ -1162,7 +1162,7 @@ namespace Innemodul
                                 // Keeps the text before the first '-' of the category name,
                                 // trimmed. Example: "A - B" becomes "A".
                                 dr["elementnavn"] = ElementKategori.elementkategoriindex[l.bygningselement.kategori].Split(new Char[] { '-' })[0].Trim();
-                                dr["himmelretning"] = l.fasadepunkt == null ? "-" : l.fasadepunkt.fasaderetning.ToString();
+                                dr["himmelretning"] = l.fasadepunkt == null ? "-" : Himmelretning.himmelretninger.Find(h => h.val == l.fasadepunkt.fasaderetning).desc;
                                 dr["beskrivelse"] = l.bygningselement.beskrivelse;
                                 dt2.Rows.Add(dr);
                             }
@@ -1207,7 +1207,7 @@ namespace Innemodul
                                     dr["preLeq"] = Math.Round(rom.GetRomSit(preSit).sumStøy.FinnNivå("Leq").verdi);
                                     dr["postLeq"] = Math.Round(rom.GetRomSit(postSit).sumStøy.FinnNivå("Leq").verdi);
                                     dr["elementnavn"] = ElementKategori.elementkategoriindex[l.bygningselement.kategori].Split(new Char[] { '-' })[0].Trim();
-                                    dr["himmelretning"] = l.fasadepunkt == null ? "-" : l.fasadepunkt.fasaderetning.ToString();
+                                    dr["himmelretning"] = l.fasadepunkt == null ? "-" : Himmelretning.himmelretninger.Find(h => h.val == l.fasadepunkt.fasaderetning).desc;
                                     dr["postKonstruksjon"] = l.bygningselement.beskrivelse;
                                     // FinnNivå("Rw") is dereferenced directly, so every building
                                     // element reached by a post sound path must have an Rw value.

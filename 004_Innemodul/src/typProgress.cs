@@ -10,22 +10,25 @@ namespace Innemodul {
         public DateTime MeldingsTid;
         public string Prosess;
         /// <summary>
-        /// Private with no accessor, so it is set only through the constructor and never readable
-        /// outside.
+        /// Set only through the constructor; readable, so a window's timer can show or hide its
+        /// progress bar by it.
         /// </summary>
-        private bool Pågår;
+        public bool Pågår { get; private set; }
         public TimeSpan TidIgjen;
         public float ProsentFerdig;
         public string Beskrivelse;
 
 
-        public typProgress(string pro, string besk, float pct, TimeSpan tidigjen, bool pågår) {
+        /// <summary>
+        /// pct below zero (default -999) means no known percentage; Avbrytbar gives Pågår.
+        /// </summary>
+        public typProgress(string pro, string besk, float pct = -999f, TimeSpan tidigjen = default, bool Avbrytbar = false) {
             this.MeldingsTid   = DateTime.Now;
             this.Prosess       = pro;
             this.Beskrivelse   = besk;
             this.ProsentFerdig = pct;
             this.TidIgjen      = tidigjen;
-            this.Pågår         = pågår;
+            this.Pågår         = Avbrytbar;
         }
 
     }

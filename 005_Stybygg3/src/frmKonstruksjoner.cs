@@ -115,6 +115,27 @@ namespace Støybygg_3
 			ApplySettings();
 		}
 		
+		/// <summary>
+		/// Polls for the end of an import or export started by this form: once the IO slot is idle
+		/// again and the job is still tagged "Konstruk" while the list is detached, the tag is
+		/// cleared and the controls are enabled again (once per job).
+		/// </summary>
+		private void tmrCheck_Tick(object sender, EventArgs e)
+		{
+			bool import;
+			lock (clsInMod.SignalLock) {
+				import = (InMod.signal.StoppIO.stoppSignal == enuStoppSignal.Continue);
+				import &= InMod.signal.StoppIO.navn == "Konstruk";
+			}
+			
+			if (import && bndSrc.DataSource == null) {
+				lock (clsInMod.SignalLock) {
+					InMod.signal.StoppIO.navn = "";
+				}
+				EnableControls(true);
+			}
+		}
+
 		private void frm_Move(object sender, EventArgs e)
 		{
 			if (InModSignal == null)
@@ -538,6 +559,55 @@ namespace Støybygg_3
 			}
 		}
 		
+		/// <summary>
+		/// Fil ▸ Import: takes the IO slot, tags the job "Konstruk" for tmrCheck_Tick, detaches the
+		/// list and lets OnImport read a construction file and merge it into the list.
+		/// </summary>
+		private void importToolStripMenuItem1_Click(object sender, EventArgs e)
+		{
+			if (!InMod.GetIOLock("Fil Import (konstruksjoner)", "Støybygg"))
+				return;
+			
+			lock (clsInMod.SignalLock) {
+				InMod.signal.StoppIO.navn = "Konstruk";
+			}
+			
+			EnableControls(false);
+			InMod.Import.OnImport(enImpSource.KonstrFil, enFletting.SpørBruker, enDatabredde.Irrelevant, "", "");
+		}
+		
+		/// <summary>
+		/// Fil ▸ Eksport: as the import, with the construction list written to a file.
+		/// </summary>
+		private void eksportToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			if (!InMod.GetIOLock("Fil Eksport (konstruksjoner)", "Støybygg"))
+				return;
+			
+			lock (clsInMod.SignalLock) {
+				InMod.signal.StoppIO.navn = "Konstruk";
+			}
+			
+			EnableControls(false);
+			InMod.Import.OnImport(enImpSource.TIL_KonstrFil, enFletting.Irrelevant, enDatabredde.Irrelevant, "", "");
+		}
+		
+		/// <summary>
+		/// Verktøy ▸ Import fra Byggforsk: as the import, from a Byggforsk database.
+		/// </summary>
+		private void importBFToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			if (!InMod.GetIOLock("Byggforsk Import", "Støybygg"))
+				return;
+			
+			lock (clsInMod.SignalLock) {
+				InMod.signal.StoppIO.navn = "Konstruk";
+			}
+			
+			EnableControls(false);
+			InMod.Import.OnImport(enImpSource.KonstrAccess, enFletting.SpørBruker, enDatabredde.Irrelevant, "", "");
+		}
+
 		void oppdatereBygningerToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (InMod.bygninger.Count == 0)

@@ -210,6 +210,83 @@ namespace Støybygg_3
             }
         }
 
+        /// <summary>
+        /// Shutdown, MDI, owner and Application.Exit closes are not asked about (Avslutt has asked
+        /// already); the others go through SpørOmAvslutting. Then settings are saved, the
+        /// reference link stopped, and a running I/O job is told to stop and waited for.
+        /// </summary>
+        private void mdiStøyBygg_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            bool Shutdown = false;
+
+            switch (e.CloseReason)
+            {
+                case CloseReason.WindowsShutDown:
+                case CloseReason.MdiFormClosing:
+                case CloseReason.FormOwnerClosing:
+                case CloseReason.ApplicationExitCall:
+                    Shutdown = true;
+                    break;
+                case CloseReason.UserClosing:
+                case CloseReason.TaskManagerClosing:
+                    Shutdown = false;
+                    break;
+            }
+
+            // Load never created InMod: close without asking and without saving settings.
+            if (InMod == null) {return;}
+
+            if (!Shutdown && !SpørOmAvslutting())
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            InMod.signal.InModKonfig.oppsett.SaveSettings(InMod.signal);
+
+            InMod.StopRefLink();
+
+            // Prøver å gå pent ut av programmet
+            lock (clsInMod.SignalLock)
+            {
+                if (InMod.signal.StoppIO.stoppSignal == enuStoppSignal.stoppIO)
+                {
+                    InMod.signal.StoppIO.stoppSignal = enuStoppSignal.Abort;
+                }
+            }
+            InMod.WaitForIOLockRelease();
+        }
+
+        /// <summary>
+        /// Asks whether to end the program, default No. The changed-buildings warning replaces the
+        /// whole question, including the note about active processes.
+        /// </summary>
+        private bool SpørOmAvslutting()
+        {
+            bool Aktiv = false;
+            // Changes only count when there are buildings in memory.
+            bool Endret = InMod.signal.InModStatus.BygningerErEndret && InMod.bygninger.Count > 0;
+
+            lock (clsInMod.SignalLock)
+            {
+                if (InMod.signal.StoppIO.stoppSignal != enuStoppSignal.Continue) { Aktiv = true; }
+                if (InMod.signal.StoppBatchIO.stoppSignal != enuStoppSignal.Continue) { Aktiv = true; }
+            }
+
+            string spm = "Ønsker du å avslutte Støybygg?";
+
+            if (Aktiv) { spm += "\n\nNB: Aktive prosesser vil bli avsluttet!"; }
+            if (Endret)
+            {
+                spm = "BYGNINGER I MINNET ER ENDRET!\n" +
+                      "DISSE ENDRINGENE VIL GÅ TAPT VED AVSLUTNING!\n\n" +
+                      "Ønsker du likevel å avslutte Støybygg?";
+            }
+
+            return MessageBox.Show(spm, "Avslutte Støybygg", MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+                MessageBoxDefaultButton.Button2) == DialogResult.Yes;
+        }
+
 
         /// <summary>
         /// Callback from InMod carrying queued errors and progress. The error queue is drained
@@ -258,6 +335,65 @@ namespace Støybygg_3
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Every 100 ms on the UI thread: opens the building table once no job holds either
+        /// signal, shows the newest progress message, the data width and the changed flag in the
+        /// title.
+        /// </summary>
+        private void tmrAnimate_Tick(object? sender, EventArgs? e)
+        {
+            bool Start;
+
+            // Bygningstabell åpnes når ingen prosesser er aktive
+            lock (clsInMod.SignalLock)
+            {
+                Start = (InMod.signal.StoppIO.stoppSignal == enuStoppSignal.Continue);
+                Start &= (InMod.signal.StoppBatchIO.stoppSignal == enuStoppSignal.Continue);
+            }
+
+            if (Start && InMod.ByggTabell == null)
+            {
+                InMod.ByggTabell = InMod.GUI.InitByggTabell(InMod, InMod.CurrSit, InMod.CurrKld);
+                InMod.ByggTabell.WindowState = FormWindowState.Maximized;
+                InMod.ByggTabell.SetLastWindows();
+            }
+
+            // Visning av aktuelle fremdriftsmåler
+            if (NewProgress)
+            {
+                typProgress Progress;
+                lock (ProgressLock)
+                {
+                    Progress = LastProgress;
+                }
+
+                toolStripLabel.Text = Progress.MeldingsTid + ": " + Progress.Prosess + ": " + Progress.Beskrivelse;
+                // A negative ProsentFerdig means no known percentage: the bar runs as a marquee.
+                if (Progress.ProsentFerdig < 0)
+                {
+                    if (toolStripProgressBar.Style != ProgressBarStyle.Marquee) { toolStripProgressBar.Style = ProgressBarStyle.Marquee; }
+                    toolStripProgressBar.Value = 0;
+                }
+                else
+                {
+                    if (toolStripProgressBar.Style != ProgressBarStyle.Blocks) { toolStripProgressBar.Style = ProgressBarStyle.Blocks; }
+                    toolStripProgressBar.Value = (int)Progress.ProsentFerdig;
+                }
+                NewProgress = false;
+
+                // A message with Pågår false hides the bar.
+                toolStripProgressBar.Visible = Progress.Pågår;
+            }
+
+            // Visning av databredde og tittel
+            string txt = "Databredde: " + clsInMod.enBredde2Str(InMod.signal.InModKonfig.konfig.databredde);
+            if (toolStripDatabredde.Text != txt) { toolStripDatabredde.Text = txt; }
+
+            string T = Application.ProductName + " v." + Application.ProductVersion;
+            if (InMod.signal.InModStatus.BygningerErEndret) { T += " [bygninger endret]"; }
+            if (Text != T) { Text = T; }
         }
 
         /// <summary>
@@ -351,6 +487,26 @@ namespace Støybygg_3
             InMod.RunTaskXMLFile(fil, false);
         }
 
+        /// <summary>
+        /// Shared by the four Avbryt items: a job holding StoppIO or StoppBatchIO is asked to
+        /// stop; an idle slot, or one already stopping, is left alone.
+        /// </summary>
+        private void toolCancelImport_Click(object sender, EventArgs e)
+        {
+            lock (clsInMod.SignalLock)
+            {
+                if (InMod.signal.StoppIO.stoppSignal == enuStoppSignal.stoppIO)
+                {
+                    InMod.signal.StoppIO.stoppSignal = enuStoppSignal.Abort;
+                }
+
+                if (InMod.signal.StoppBatchIO.stoppSignal == enuStoppSignal.stoppIO)
+                {
+                    InMod.signal.StoppBatchIO.stoppSignal = enuStoppSignal.Abort;
+                }
+            }
+        }
+
         private void TSFilAvslutt_Click(object sender, EventArgs e)
         {
             // Avslutt ikke før minne og database er rene
@@ -423,6 +579,91 @@ namespace Støybygg_3
                 sMenu.Click += MenuRecentDatabase_Click;
                 src.DropDownItems.Add(sMenu);
             }
+        }
+
+        /// <summary>
+        /// Opens the connection dialog. This handler does not hand the work to OnDbIO, so it sets
+        /// the IO slot back to idle itself. A database file that connects goes first in the
+        /// recent list.
+        /// </summary>
+        private void toolConnectDB_Click(object? sender, EventArgs? e)
+        {
+            if (!InMod.GetIOLock("DB Oppkobling", "Støybygg")) {return;}
+
+            if (clsDatabase.TestConnectToDB(InMod.signal))
+            {
+                DBInf db = InMod.signal.InModKonfig.oppsett.dbinfo;
+                if ((db.connType == enDBConntype.SQLite || db.connType == enDBConntype.MDB) && db.filename.Trim().Length > 0)
+                {
+                    updateRecentDBList(db.filename);
+                    InMod.signal.InModKonfig.oppsett.AddSetting("main", "lastdatabases", recentDBs);
+                }
+            }
+
+            VisDatabaseInfo();
+
+            lock (clsInMod.SignalLock)
+            {
+                InMod.signal.StoppIO.stoppSignal = enuStoppSignal.Continue;
+            }
+        }
+
+        /// <summary>
+        /// Connects straight to the recent database named by the item text, and moves it to the
+        /// front of the list. The IO slot is taken and released as in toolConnectDB_Click.
+        /// </summary>
+        private void MenuRecentDatabase_Click(object? sender, EventArgs? e)
+        {
+            string fil = ((ToolStripMenuItem)sender).Text;
+
+            if (!InMod.GetIOLock("DB Oppkobling", "Støybygg")) {return;}
+
+            if (clsDatabase.TestConnectToDB(InMod.signal, fil))
+            {
+                updateRecentDBList(fil);
+                InMod.signal.InModKonfig.oppsett.AddSetting("main", "lastdatabases", recentDBs);
+            }
+
+            VisDatabaseInfo();
+
+            lock (clsInMod.SignalLock)
+            {
+                InMod.signal.StoppIO.stoppSignal = enuStoppSignal.Continue;
+            }
+        }
+
+        /// <summary>
+        /// The lock is taken before the two confirmations (both default No), so each No releases
+        /// it; OnDbIO releases it otherwise.
+        /// </summary>
+        private void toolCreateDB_Click(object sender, EventArgs e)
+        {
+            if (!InMod.GetIOLock("Lage ny DB", "Støybygg")) {return;}
+
+            if (MessageBox.Show("Ønsker du å opprette alle tabeller som er nødvendig for støybygg?\n\n" +
+                "ADVARSEL: Eventuelle eksisterende tabeller, inkludert alle data, vil bli slettet!",
+                "Opprette ny tabellstruktur", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+            {
+                lock (clsInMod.SignalLock)
+                {
+                    InMod.signal.StoppIO.stoppSignal = enuStoppSignal.Continue;
+                }
+                return;
+            }
+
+            if (MessageBox.Show("Endringer gjelder denne databasen:\n\n" + clsDatabase.GetDBDescription(InMod.signal) +
+                "\n\nER DETTE KORREKT DATABASE?",
+                "Opprette ny tabellstruktur", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
+            {
+                lock (clsInMod.SignalLock)
+                {
+                    InMod.signal.StoppIO.stoppSignal = enuStoppSignal.Continue;
+                }
+                return;
+            }
+
+            InMod.SkjulTabell();
+            InMod.Database.OnDbIO(enDbIO.ByggDB_CREATE, "", enDatabredde.Irrelevant, enFletting.Irrelevant, 0, false, "", "", false, clsInMod.UseReducedSpectrum);
         }
 
 
@@ -638,6 +879,196 @@ namespace Støybygg_3
             InMod.signal.InModKonfig.oppsett.ClearModuleSettings("main");
             ApplySettings();
             InMod.ApplySettings();
+        }
+
+        /// <summary>
+        /// Directory setup. Nothing changed: nothing happens and no lock is taken. Otherwise the
+        /// settings are saved and each changed catalogue is read again; the configuration only
+        /// while no buildings are in memory.
+        /// </summary>
+        private void TSOppsett_Click(object sender, EventArgs e)
+        {
+            List<string> oppdaterte = new List<string>();
+            try
+            {
+                frmOppsett fOpp = new frmOppsett();
+                fOpp.SetData(InMod.signal.InModKonfig.oppsett);
+                if (fOpp.ShowDialog() != DialogResult.OK) {return;}
+                fOpp.GetData(InMod.signal.InModKonfig.oppsett, out oppdaterte);
+            }
+            catch (Exception exp)
+            {
+                lock (clsInMod.SignalLock)
+                {
+                    CU.SetError(InMod.signal.ErrorQueue, exp, "Feil i dialog for oppsett av kataloger", "Støybygg");
+                    InMod.signal.MsgQueue.Enqueue(new typProgress("Katalogoppsett", "Avbrutt pga feil", 0f, TimeSpan.Zero, false));
+                }
+                return;
+            }
+
+            if (oppdaterte.Count == 0) {return;}
+
+            bool dialogOK = true;
+            if (!InMod.GetIOLock("Katalogoppsett", "Støybygg")) {return;}
+            InMod.SkjulTabell();
+
+            try
+            {
+                // The finally block releases the IO slot also when saving fails.
+                if (!InMod.signal.InModKonfig.oppsett.SaveSettings(InMod.signal)) {return;}
+
+                foreach (string oppd in oppdaterte)
+                {
+                    switch (oppd)
+                    {
+                        case "Konfig":
+                            Konfigurasjon konf = new Konfigurasjon();
+                            // Only re-read while memory is empty; else at the next start.
+                            if (InMod.bygninger.Count > 0)
+                            {
+                                MessageBox.Show("Sti til konfigurasjonsfil er endret, " +
+                                    "men konfigurasjon kan ikke leses inn på nytt fordi det er bygninger i minnet." +
+                                    "\n\nNy konfigurasjon vil bli lest inn neste gang programmet startes.",
+                                    "Kan ikke lese inn konfigurasjon", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            }
+                            else if (InMod.HentKonfigurasjon(ref konf, enFletting.NullstillErstatt))
+                            {
+                                InMod.signal.InModKonfig.konfig = konf;
+                            }
+                            else
+                            {
+                                lock (clsInMod.SignalLock)
+                                {
+                                    CU.SetError(InMod.signal.ErrorQueue, "TSOppsett_Click", "Feil ved import av konfigurasjon", "Støybygg");
+                                }
+                                dialogOK = false;
+                            }
+                            break;
+
+                        case "Konstruk":
+                            SBindingList<Bygningselement> konstruksjoner = new SBindingList<Bygningselement>();
+                            if (InMod.HentKonstruksjoner(konstruksjoner))
+                            {
+                                // Refilled in place: frmKonstruksjoner is bound to this instance.
+                                InMod.konstruksjoner.Clear();
+                                foreach (Bygningselement elem in konstruksjoner) { InMod.konstruksjoner.Add(elem); }
+                            }
+                            else
+                            {
+                                lock (clsInMod.SignalLock)
+                                {
+                                    CU.SetError(InMod.signal.ErrorQueue, "TSOppsett_Click", "Feil ved import av konstruksjoner", "Støybygg");
+                                }
+                                dialogOK = false;
+                            }
+                            break;
+
+                        case "Elemkat":
+                            List<ElementKategoriStruct> elemkat = new List<ElementKategoriStruct>();
+                            Dictionary<string, string> innekatmap = new Dictionary<string, string>();
+                            Dictionary<string, int> katcount = new Dictionary<string, int>();
+                            if (InMod.HentElemKategorier(elemkat, innekatmap, katcount))
+                            {
+                                ElementKategori.elementkategoriliste.Clear();
+                                ElementKategori.elementkategoriindex.Clear();
+                                ElementKategori.elementkategoricount.Clear();
+                                foreach (ElementKategoriStruct ekat in elemkat) { ElementKategori.elementkategoriliste.Add(ekat); }
+                                foreach (KeyValuePair<string, string> kat in innekatmap) { ElementKategori.elementkategoriindex.Add(kat.Key, kat.Value); }
+                                foreach (KeyValuePair<string, int> kat in katcount) { ElementKategori.elementkategoricount.Add(kat.Key, kat.Value); }
+                            }
+                            else
+                            {
+                                lock (clsInMod.SignalLock)
+                                {
+                                    CU.SetError(InMod.signal.ErrorQueue, "TSOppsett_Click", "Feil ved import av elementkategorier", "Støybygg");
+                                }
+                                dialogOK = false;
+                            }
+                            break;
+
+                        case "Byggtype":
+                            List<ByggtypeStruct> btype = new List<ByggtypeStruct>();
+                            Dictionary<string, int> Rt_navn2nr = new Dictionary<string, int>();
+                            Dictionary<int, string> Rt_nr2navn = new Dictionary<int, string>();
+                            Dictionary<int, int> Rt_intern_indeks = new Dictionary<int, int>();
+                            if (InMod.HentByggtyper(btype, Rt_navn2nr, Rt_nr2navn, Rt_intern_indeks))
+                            {
+                                // The static tables are refilled in place.
+                                Bygning.byggtypeliste.Clear();
+                                Bygning.byggtypenavn2nr.Clear();
+                                Bygning.byggtypenr2navn.Clear();
+                                Bygning.byggtypeindex.Clear();
+                                foreach (ByggtypeStruct bst in btype) { Bygning.byggtypeliste.Add(bst); }
+                                foreach (KeyValuePair<string, int> nv2nr in Rt_navn2nr) { Bygning.byggtypenavn2nr.Add(nv2nr.Key, nv2nr.Value); }
+                                foreach (KeyValuePair<int, string> nr2nv in Rt_nr2navn) { Bygning.byggtypenr2navn.Add(nr2nv.Key, nr2nv.Value); }
+                                foreach (KeyValuePair<int, int> ind in Rt_intern_indeks) { Bygning.byggtypeindex.Add(ind.Key, ind.Value); }
+                            }
+                            else
+                            {
+                                lock (clsInMod.SignalLock)
+                                {
+                                    CU.SetError(InMod.signal.ErrorQueue, "TSOppsett_Click", "Feil ved import av byggtyper", "Støybygg");
+                                }
+                                dialogOK = false;
+                            }
+                            break;
+
+                        case "Kommune":
+                            List<FylkeStruct> rfylke = new List<FylkeStruct>();
+                            List<KommuneStruct> rkommune = new List<KommuneStruct>();
+                            Dictionary<string, int> Kw_navn2nr = new Dictionary<string, int>();
+                            Dictionary<int, string> Kw_nr2navn = new Dictionary<int, string>();
+                            Dictionary<int, int> Kw_intern_indeks = new Dictionary<int, int>();
+                            if (InMod.HentKommuner(rfylke, rkommune, Kw_navn2nr, Kw_nr2navn, Kw_intern_indeks))
+                            {
+                                Bygning.fylkeliste.Clear();
+                                Bygning.kommuneliste.Clear();
+                                Bygning.kommunenavn2nr.Clear();
+                                Bygning.kommunenr2navn.Clear();
+                                Bygning.kommuneindex.Clear();
+                                foreach (FylkeStruct fy in rfylke) { Bygning.fylkeliste.Add(fy); }
+                                foreach (KommuneStruct rt in rkommune) { Bygning.kommuneliste.Add(rt); }
+                                foreach (KeyValuePair<string, int> nv2nr in Kw_navn2nr) { Bygning.kommunenavn2nr.Add(nv2nr.Key, nv2nr.Value); }
+                                foreach (KeyValuePair<int, string> nr2nv in Kw_nr2navn) { Bygning.kommunenr2navn.Add(nr2nv.Key, nr2nv.Value); }
+                                foreach (KeyValuePair<int, int> ind in Kw_intern_indeks) { Bygning.kommuneindex.Add(ind.Key, ind.Value); }
+                            }
+                            else
+                            {
+                                lock (clsInMod.SignalLock)
+                                {
+                                    CU.SetError(InMod.signal.ErrorQueue, "TSOppsett_Click", "Feil ved import av kommuner", "Støybygg");
+                                }
+                                dialogOK = false;
+                            }
+                            break;
+
+                        case "Kilderef":
+                            InMod.RestartRefLink();
+                            break;
+                    }
+                }
+
+                lock (clsInMod.SignalLock)
+                {
+                    InMod.signal.MsgQueue.Enqueue(new typProgress("Katalogoppsett",
+                        dialogOK ? "Oppsett av kataloger" : "Oppsett av kataloger ferdig med feil", 0f, TimeSpan.Zero, false));
+                }
+            }
+            catch (Exception exp)
+            {
+                lock (clsInMod.SignalLock)
+                {
+                    InMod.signal.MsgQueue.Enqueue(new typProgress("Katalogoppsett", "Oppsett av kataloger avbrutt pga feil", 0f, TimeSpan.Zero, false));
+                    CU.SetError(InMod.signal.ErrorQueue, exp, "Feil ved oppsett av kataloger", "Støybygg");
+                }
+            }
+            finally
+            {
+                lock (clsInMod.SignalLock)
+                {
+                    InMod.signal.StoppIO.stoppSignal = enuStoppSignal.Continue;
+                }
+            }
         }
 
         private void TSRedFrek_Click(object sender, EventArgs e)
