@@ -422,7 +422,7 @@ namespace Innemodul
 			this.toBeDeleted.DataPropertyName = "toBeDeleted";
 			this.toBeDeleted.FalseValue = "false";
 			this.toBeDeleted.FillWeight = 80F;
-			this.toBeDeleted.FlatStyle = System.Windows.Forms.FlatStyle.Popup;
+			this.toBeDeleted.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
 			this.toBeDeleted.HeaderText = "Slett fra database";
 			this.toBeDeleted.Name = "toBeDeleted";
 			this.toBeDeleted.Resizable = System.Windows.Forms.DataGridViewTriState.True;

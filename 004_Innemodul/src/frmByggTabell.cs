@@ -171,7 +171,7 @@ namespace Innemodul
 			dataGridView.Columns["LdenUte"].DefaultCellStyle = Utestyle;
 			dataGridView.Columns["LeqUte"].DefaultCellStyle = Utestyle;
 			dataGridView.Columns["LmaxUte"].DefaultCellStyle = Utestyle;
-			dataGridView.Columns["L5AUte"].DefaultCellStyle = Utestyle;
+			dataGridView.Columns["L5Aute"].DefaultCellStyle = Utestyle;
 			dataGridView.Columns["LeqInne"].DefaultCellStyle = Innestyle;
 			dataGridView.Columns["LmaxInne"].DefaultCellStyle = Innestyle;
 			dataGridView.Columns["NA45Inne"].DefaultCellStyle = Innestyle;
