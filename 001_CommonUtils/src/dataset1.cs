@@ -10,7 +10,9 @@ namespace CommonUtils
     /// each column is a normal distribution over 401 bins of 0.1 dB, bin 200 being the mean
     /// level, with the standard deviation (dB) that InModCalc.cs computes for the vehicle class
     /// and speed (light: 5.5*exp(-0.70*v/50), frozen below 30 km/h; heavy: 4.1 below 50 km/h,
-    /// else 10*exp(-0.90*v/50)). Each column sums to 1.
+    /// else 10*exp(-0.90*v/50)). Each column is a density per dB, like the normal curve itself:
+    /// it sums to 10 over the 0.1 dB bins, so that the callers' factor 0.1 (the bin width) times
+    /// the number of night passages gives passages per bin.
     /// </summary>
     public static class dataset1
     {
@@ -36,7 +38,7 @@ namespace CommonUtils
                     distr[b, v] = Math.Exp(-0.5 * x * x);
                     sum += distr[b, v];
                 }
-                for (int b = 0; b < size; b++) distr[b, v] /= sum;
+                for (int b = 0; b < size; b++) distr[b, v] /= sum * 0.1;
             }
             return distr;
         }

@@ -277,12 +277,14 @@ namespace Innemodul
             if (l > 0 && l <= 20)
             {
                 pos = pos + 4;
-                Indent = System.Text.Encoding.Default.GetString(bytes, pos, l);
+                Indent = System.Text.Encoding.GetEncoding(1252).GetString(bytes, pos, l);
                 pos = pos + l;
             }
             else
             {
-                Indent = System.Text.Encoding.Default.GetString(bytes, pos, 20);
+                // Read in the single-byte set the CU.PutBytes* writers use (Windows-1252); the
+                // system default is UTF-8 under Mono and would not match "VSTØY".
+                Indent = System.Text.Encoding.GetEncoding(1252).GetString(bytes, pos, 20);
                 pos = pos + 20;
             }
 

@@ -247,6 +247,7 @@ namespace Innemodul
             // The edited settings are copied into the shared settings object before the connection
             // is tested, so they stay in memory even if the connection fails.
             frm.GetData(opp.dbinfo);
+            opp.OppsettEndret = true;
 
             dbconn = new clsDataIO();
             if (opp.dbinfo.connType == enDBConntype.OraOleDb)  // connect to Oracle datbase
@@ -361,6 +362,7 @@ namespace Innemodul
                 opp.dbinfo.IPAdresse = "";
                 opp.dbinfo.portNo = 0;
                 opp.dbinfo.provider = provider;
+                opp.OppsettEndret = true;
 
                 // save settings
                 OK = opp.SaveSettings(Signal);

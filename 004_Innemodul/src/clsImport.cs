@@ -67,38 +67,38 @@ namespace Innemodul
         /// <summary>
         /// Source-tag for framføringslinje som angitt i source-nodes innleses ved 'ImporterForelesTagSpekter()'
         /// </summary>
-        public static List<string> VegSpektTag = null;
+        public static List<string> VegSpektTag = new List<string>();
         /// <summary>
         /// Antall spekter med lastsekk-dim, som er lest av source-nodene, for framføringslinje
         /// </summary>
         public static int VegSpektHCCount = 0;
         /// <summary>
         /// Samlelisten for alle innleste lastsekk-spekter, for framføringslinje
-        /// ('null' dersom ingen er angitt)
+        /// (tom dersom ingen er angitt)
         /// </summary>
-        public static List<double[]> VegSpektA = null;
+        public static List<double[]> VegSpektA = new List<double[]>();
 
         /// <summary>
         /// Source-tag for togframføringslinje som angitt i source-nodes innleses 
         /// ved 'ImporterForelesTagSpekter()' (jernbanevegformålet i klasse
         /// 'enGeoTyp' i NORSTØY)
         /// </summary>
-        public static List<string> JBSpektTag = null;
+        public static List<string> JBSpektTag = new List<string>();
         /// <summary>
         /// Antall spekter med lastsekk-dim, som er lest av source-nodene, for togframføringslinje
         /// </summary>
         public static int JBSpektHCCount = 0;
         /// <summary>
         /// Samlelisten for alle innleste lastsekk-spekter, for togframføringslinje
-        /// ('null' dersom ingen er angitt)
+        /// (tom dersom ingen er angitt)
         /// </summary>
-        public static List<double[]> JBSpektA = null;
+        public static List<double[]> JBSpektA = new List<double[]>();
 
         /// <summary>
         /// Source-tag for flystøyelement (flyfraktrute, forbindelseslinje for fraktrute eller
         /// luftfartslinje) som angitt i source-nodes innleses ved 'ImporterForelesTagSpekter()'
         /// </summary>
-        public static List<string> FlySpektTag = null;
+        public static List<string> FlySpektTag = new List<string>();
         /// <summary>
         /// Antall spekter med lastsekkidentifikator, som er lest av source-nodene, for
         /// flystøyelement
@@ -106,9 +106,9 @@ namespace Innemodul
         public static int FlySpektHCCount = 0;
         /// <summary>
         /// Samlelisten for alle innleste lastsekk-spekter, for flystøyelement
-        /// ('null' dersom ingen er angitt)
+        /// (tom dersom ingen er angitt)
         /// </summary>
-        public static List<double[]> FlySpektA = null;
+        public static List<double[]> FlySpektA = new List<double[]>();
 
         /// <summary>
         /// Source-tag for punktbygning som angitt i source-nodes innleses ved 'ImporterForelesTagSpekter()'.
@@ -116,7 +116,7 @@ namespace Innemodul
         /// Akkurat nå er bare industribygningen et annet objekt. Denne har som konsekvens at bygningen ikke kan
         /// endre sitt støybidrag i rekkefølgeanalyser
         /// </summary>
-        public static List<string> AnnetSpektTag = null;
+        public static List<string> AnnetSpektTag = new List<string>();
         /// <summary>
         /// Antall spekter med lastsekkidentifikator, som er lest av source-nodene, for
         /// punktbygning. Denne kommunikasjonen anvendes også for å overføre andre tilleggs-støykilder i
@@ -129,9 +129,9 @@ namespace Innemodul
         /// Denne kommunikasjonen anvendes også for å overføre andre tilleggs-støykilder i
         /// InnEmisjonsmodulen. Akkurat nå er bare industribygningen et annet objekt. Denne har som konsekvens
         /// at bygningen ikke kan endre sitt støybidrag i rekkefølgeanalyser
-        /// ('null' dersom ingen er angitt)
+        /// (tom dersom ingen er angitt)
         /// </summary>
-        public static List<double[]> AnnetSpektA = null;
+        public static List<double[]> AnnetSpektA = new List<double[]>();
         #endregion
 
         /// <summary>

@@ -336,7 +336,7 @@ namespace Innemodul
         /// "BindingNavigator.AddNew.bmp"/"BindingNavigator.Delete.bmp" (magenta background),
         /// Mono's System.Windows.Forms "nav_plus.png"/"nav_delete.png".
         /// </summary>
-        private static Bitmap HentNavigatorBilde(string navn, string monoNavn)
+        internal static Bitmap HentNavigatorBilde(string navn, string monoNavn)
         {
             Stream s = typeof(BindingNavigator).Assembly.GetManifestResourceStream(typeof(BindingNavigator), navn)
                        ?? typeof(BindingNavigator).Assembly.GetManifestResourceStream(monoNavn);

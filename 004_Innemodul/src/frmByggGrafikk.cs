@@ -78,14 +78,14 @@ namespace Innemodul
             forrigebygg = bygningen = b;
             InModSignal = s;
 
-            leggTilIcon = new Bitmap(typeof(BindingNavigator), "BindingNavigator.AddNew.bmp");
+            leggTilIcon = frmByggDetaljer.HentNavigatorBilde("BindingNavigator.AddNew.bmp", "nav_plus.png");
             leggTilIcon.MakeTransparent(Color.Magenta);
-            slettIcon = new Bitmap(typeof(BindingNavigator), "BindingNavigator.Delete.bmp");
+            slettIcon = frmByggDetaljer.HentNavigatorBilde("BindingNavigator.Delete.bmp", "nav_delete.png");
             slettIcon.MakeTransparent(Color.Magenta);
-            downIcon = new Bitmap(typeof(BindingNavigator), "BindingNavigator.MoveNext.bmp");
+            downIcon = frmByggDetaljer.HentNavigatorBilde("BindingNavigator.MoveNext.bmp", "nav_next.png");
             // Both arrows are loaded from the same MoveNext bitmap. They are then rotated 90 and
             // 270 degrees to point down and up.
-            upIcon = new Bitmap(typeof(BindingNavigator), "BindingNavigator.MoveNext.bmp");
+            upIcon = frmByggDetaljer.HentNavigatorBilde("BindingNavigator.MoveNext.bmp", "nav_next.png");
             downIcon.MakeTransparent(Color.Magenta);
             downIcon.RotateFlip(RotateFlipType.Rotate90FlipNone);
             upIcon.MakeTransparent(Color.Magenta);

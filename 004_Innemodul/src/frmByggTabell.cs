@@ -230,6 +230,7 @@ namespace Innemodul
 				}
 			tview.Width = maxw;
 			tview.CollapseAll();
+			tview.Hide();
 			#endregion
 
 			//Kopierer databasene

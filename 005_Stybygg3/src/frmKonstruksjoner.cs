@@ -195,6 +195,10 @@ namespace Støybygg_3
 		
 		private void bndSrc_PositionChanged(object sender, EventArgs e)
 		{
+			// Mono raises PositionChanged once with Position -1 while a new list is bound (Current
+			// then throws); the next event carries the real position.
+			if (bndSrc.Count > 0 && bndSrc.Position < 0)
+				return;
 			EndretValgtKonstruk(sender, e);
 		}
 		

@@ -295,6 +295,14 @@ namespace Støybygg_3
         /// </summary>
         private void InMod_OnMessage(ConcurrentQueue<typError> NewErrorMessages, Queue<typProgress> ProgressMessages)
         {
+            // InMod's message timer calls from the thread pool; Mono's Windows Forms leaves a
+            // message box made on such a thread behind, so the call is handed to the UI thread.
+            if (InvokeRequired)
+            {
+                Invoke(new dlgOnMessageEventHandler(InMod_OnMessage), NewErrorMessages, ProgressMessages);
+                return;
+            }
+
             if (NewErrorMessages != null)
             {
                 while (NewErrorMessages.Count > 0)
