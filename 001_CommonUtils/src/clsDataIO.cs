@@ -166,7 +166,9 @@ namespace CommonUtils
                     File.Delete(fil);
                 created = !File.Exists(fil);
 
-                sqlconn = new SqliteConnection("Data Source=" + fil + ";Version=3");
+                // The callers run their own transactions on conn; the connection never joins an
+                // ambient System.Transactions transaction.
+                sqlconn = new SqliteConnection("Data Source=" + fil + ";Version=3;Enlist=False");
                 sqlconn.Open();
                 DBtyp = enDBInterfaceType.SQLite;
                 return true;

@@ -112,7 +112,7 @@ namespace Innemodul
         /// <summary>
         /// Rappar, i bruk under rapportering
         /// </summary>
-        System.Collections.Hashtable Rappar = null;
+        System.Collections.Hashtable Rappar = new System.Collections.Hashtable();
         /// <summary>
         /// Konfigurasjonen (situasjoner og kilder) bygningen refererer til. Den deles med andre
         /// bygninger og eies ikke av bygningen.

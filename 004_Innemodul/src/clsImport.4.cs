@@ -267,9 +267,9 @@ namespace Innemodul
                             // A 0,0 pair is treated as having no coordinate and is not projected.
                             if (xx != 0 || yy != 0)
                             {
-                                Vertex v = Projection.ConvertToExternalProjection(xx, yy);
-                                // The projected Y is written to field 14 and X to field 15,
-                                // swapping the order given by the projection output.
+                                // Field 14 is north and 15 east: the projection takes (east,
+                                // north), as in the other imports, and gives them back as X, Y.
+                                Vertex v = Projection.ConvertToExternalProjection(yy, xx);
                                 Parts[14] = v.Y.ToString();
                                 Parts[15] = v.X.ToString();
                             }

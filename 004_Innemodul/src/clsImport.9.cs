@@ -53,15 +53,16 @@ public partial class clsImport
             // åpne database
             navn = "Åpne fil";
             dio = new clsDataIO();
-            // Sketch images are looked up in a "Bilder" folder beside the database file. The path
-            // must contain a backslash, otherwise LastIndexOf returns -1 and Substring throws,
-            // which the outer catch reports as a failed import.
-            imagedir = Fil.Substring(0, Fil.LastIndexOf('\\')) + "\\Bilder\\";
+            // Sketch images are looked up in a "Bilder" folder beside the database file (found
+            // with Path, so that '/' paths work too).
+            imagedir = Path.Combine(Path.GetDirectoryName(Fil), "Bilder") + Path.DirectorySeparatorChar;
             dio.ConnectionToDB(Fil,"", -1, out ok);
 
-            // hent konstruksjonstabell
+            // hent konstruksjonstabell; a failed connection (no Access driver off Windows) and the
+            // failed read are both reported through the exception
             navn = "Hent tabell (Konstruksjoner)";
-            konstruksjoner = dio.GetDataTable("SELECT * FROM Konstruksjoner");
+            if ((konstruksjoner = dio.GetDataTable("SELECT * FROM Konstruksjoner")) == null)
+                throw new Exception(dio.GetErrors(true));
             for (int i = 0; i < konstruksjoner.Count; i++)
             {
                 konstruksjonsId = "";

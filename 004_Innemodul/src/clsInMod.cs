@@ -170,6 +170,7 @@ namespace Innemodul
                     if (frm.ShowDialog() == DialogResult.OK)
                     {
                         frm.GetData(Signal.InModKonfig.oppsett.bruker);
+                        Signal.InModKonfig.oppsett.OppsettEndret = true;
                         Signal.InModKonfig.oppsett.SaveSettings(Signal);
                     }
                     else
@@ -402,7 +403,8 @@ namespace Innemodul
                 // Another I/O in progress makes this return silently. The error is only queued.
                 if ( !GetIOLock("Init", ModName, true) )
                     return;
-                Database.OnDbIO(enDbIO.ByggDB, ByggNr, enDatabredde.Liste, enFletting.Irrelevant, -1, false, ConnString, "", false, UseReducedSpectrum);
+                // Full width: the stored summaries (Sammendrag/SammendragK) are read only at Full
+                Database.OnDbIO(enDbIO.ByggDB, ByggNr, enDatabredde.Full, enFletting.Irrelevant, -1, false, ConnString, "", false, UseReducedSpectrum);
                 WaitForIOLockRelease();
                 if (Signal.ErrorQueue.Count > 0)
                 {
@@ -1284,8 +1286,8 @@ namespace Innemodul
                 // The status file is written next to the job file. Example: "C:\jobs\run.xml"
                 // gives "C:\jobs\initstatus.txt". A name with no backslash gives
                 // ".\initstatus.txt" in the current directory. Any old status file is deleted
-                // first, so its presence reflects only this run.
-                int SkillePos = InitFil.LastIndexOf('\\');
+                // first, so its presence reflects only this run. A '/' separates too (Mono).
+                int SkillePos = InitFil.LastIndexOfAny(new char[] { '\\', '/' });
                 StatusFil = (SkillePos >= 0 ? InitFil.Substring(0, SkillePos) : ".") + @"\initstatus.txt";
                 lock (SignalLock)
                     CU.DeleteAnyFile(StatusFil, Signal.ErrorQueue, ModName);

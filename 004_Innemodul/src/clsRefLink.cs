@@ -180,7 +180,7 @@ namespace Innemodul
 			}
 			catch (Exception e)
 			{
-				Feil(e, "Veginformasjonstjenesten svarer ikke: fant ikke referanselenkene på '" + roadIdent + "'");
+				Feil(e, "Fikk ikke svar fra veginformasjonstjenesten: fant ikke referanselenkene på '" + roadIdent + "'");
 				return res;
 			}
 			if (funn == null)
@@ -277,7 +277,7 @@ namespace Innemodul
 							Ventende.Add(kvp.Key, kvp.Value);
 					}
 				}
-				Feil(e, "Veginformasjonstjenesten svarer ikke: " + nøkler.Count + " kildereferanser er ikke slått opp");
+				Feil(e, "Fikk ikke svar fra veginformasjonstjenesten: " + nøkler.Count + " kildereferanse(r) er ikke slått opp");
 				return;
 			}
 

@@ -258,17 +258,21 @@ namespace Innemodul
                     {
                         // A position of exactly (0, 0) is taken to mean no position and is not
                         // transformed, so it stays at zero instead of becoming a bogus projected
-                        // point.
-                        if (values.posisjonE != 0 || values.posisjonN != 0)
+                        // point. The facade points have their own positions (CADNA and Nortim give
+                        // only those), so they are transformed also when the building has none.
                         {
                             try
                             {
                                 // The update flag is set while coordinates change and always
                                 // cleared in finally, even when a conversion throws.
                                 values._isUpdating = true;
-                                Vertex Ved = CSTransf.ConvertToExternalProjection(values.posisjonE, values.posisjonN);
-                                values.posisjonE = Ved.X;
-                                values.posisjonN = Ved.Y;
+                                Vertex Ved;
+                                if (values.posisjonE != 0 || values.posisjonN != 0)
+                                {
+                                    Ved = CSTransf.ConvertToExternalProjection(values.posisjonE, values.posisjonN);
+                                    values.posisjonE = Ved.X;
+                                    values.posisjonN = Ved.Y;
+                                }
                                 foreach (Fasadepunkt Fas in values.fasadepunkt)
                                 {
                                     if (Fas.sted != null)

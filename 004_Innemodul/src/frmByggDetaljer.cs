@@ -552,7 +552,9 @@ namespace Innemodul
                             }
                         return;
                     case 4:
-                        // Kategori
+                        // Kategori (Mono's combo cell gives the shown text (desc), not the code (val): map it back)
+                        foreach (ElementKategoriStruct ek in ElementKategori.elementkategoriliste)
+                            if (ek.desc.Equals(mydgv.CurrentCell.Value)) mydgv.CurrentCell.Value = ek.val;
                         ((Bygning)bygningBindingSource[0]).bygningselement[e.RowIndex].kategori = ((string)mydgv.CurrentCell.Value);
                         return;
                     case 5:

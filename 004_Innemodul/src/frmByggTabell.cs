@@ -512,6 +512,9 @@ namespace Innemodul
 				defaultSynlighet.Add(column.Name, true);
 
 			Dictionary<String, bool> synlighet = oppsett.GetSetting("main", "synlighet", defaultSynlighet) as Dictionary<String, bool>;
+			// Nothing else stores the set, which the main window's Vis ▸ Kolonner lists and toggles
+			if (synlighet == defaultSynlighet)
+				oppsett.AddSetting("main", "synlighet", synlighet);
 			// Visibility is keyed by column name. An indexer on a missing name would throw, so the
 			// check on the count only guards against some of the mismatches.
 			if (synlighet != null && synlighet.Count == numCols)
@@ -1274,6 +1277,11 @@ namespace Innemodul
 		/// <param name="e">DataGridViewDataErrorEventArgs</param>
 		private void dgv_DataError(object sender, DataGridViewDataErrorEventArgs e)
 		{
+			// Mono's combo cell passes the shown text (desc) on instead of the value (val): map it back
+			DataGridView dgv = (DataGridView)sender;
+			if (dgv.Columns[e.ColumnIndex].Name == "byggtyp" && dgv.Rows[e.RowIndex].DataBoundItem is Bygning b)
+				foreach (ByggtypeStruct bt in Bygning.byggtypeliste)
+					if (bt.desc.Equals(dgv[e.ColumnIndex, e.RowIndex].EditedFormattedValue)) b.bygningstype = bt.val;
 			((DataGridView)sender).CancelEdit();
 		}
 

@@ -1115,6 +1115,14 @@ namespace Støybygg_3
 
 		void elem_dgv_CellEndEdit(object sender, DataGridViewCellEventArgs e)
 		{
+			// Mono never raises CellParsing: it keeps the committed text in the cell, which is
+			// handed to the parsing handler here once and then cleared.
+			DataGridViewCell celle = elem_dgv[e.ColumnIndex, e.RowIndex];
+			if (Type.GetType("Mono.Runtime") != null && celle.Value != null && elem_dgv.Columns[e.ColumnIndex].DataPropertyName.Contains("."))
+			{
+				elem_dgv_CellParsing(sender, new DataGridViewCellParsingEventArgs(e.RowIndex, e.ColumnIndex, celle.Value, typeof(object), celle.InheritedStyle));
+				celle.Value = null;
+			}
 			elem_dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = String.Empty;
 		}
 		

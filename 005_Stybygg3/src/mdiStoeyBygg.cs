@@ -242,6 +242,10 @@ namespace Støybygg_3
                 return;
             }
 
+            // The timer is no part of the form's components: once the window closes it must not
+            // open the building table again.
+            tmrAnimate.Stop();
+
             InMod.signal.InModKonfig.oppsett.SaveSettings(InMod.signal);
 
             InMod.StopRefLink();
