@@ -1345,7 +1345,7 @@ namespace Innemodul
 			}
 			else if (InMod.ByggTabell is null)
 				return;
-			else if (InMod.ByggTabell.dataGridView.CurrentRow.Index >= bindingSource.Count)
+			else if ((InMod.ByggTabell.dataGridView.CurrentRow?.Index ?? bindingSource.Count) >= bindingSource.Count)
 				return;		//CurrentRow er null under sortering
 
 			//Henter data til visning
