@@ -168,7 +168,7 @@ namespace Stoybygg.Tests
             }
             finally
             {
-                if (tjeneste != null) { tjeneste.Kill(); tjeneste.WaitForExit(); }
+                if (tjeneste != null && !tjeneste.HasExited) { tjeneste.Kill(); tjeneste.WaitForExit(); }
             }
         }
 
