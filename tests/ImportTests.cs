@@ -225,7 +225,7 @@ namespace Stoybygg.Tests
                 "ID;Type;Adr;Nr;Bruk;No;Floor;Lden;Leq;Lnight;Z_UK;X;Y;Z;Buk;Richtung;Vol;Areal\n" +
                 "7001;111;Storgata;1;B;1;1;58.5;60.1;50.2;10.0;597010.5;6643020.5;14.5;0;S;30;12\n" +
                 "7001;111;Storgata;1;B;2;2;52.0;53.0;44.0;10.0;597012.0;6643025.0;17.5;0;W;30;12\n" +
-                "7002;121;Lia;2;B;1;1;-INF;48.0;40.0;8.0;597100.0;6643100.0;9.5;0;NO;30;12\n\n");
+                "7002;121;Lia;2;B;1;1;-INF;48.0;40.0;8.0;597100.0;6643100.0;9.5;0;NO;30;12\n");
             Svar(("Velg situasjoner", Kryss("Basis")), ("Velg kilde", Velg("Veg")));
             Kjør(enImpSource.CadnaText, enFletting.NullstillErstatt, enDatabredde.Hybrid, Fil("cadna.txt"));
             IngenFeil();
@@ -245,7 +245,7 @@ namespace Stoybygg.Tests
         {
             File.WriteAllText(Fil("cadna2.txt"),
                 "ID;Adresse;Kommune;Gnr;Bnr;Type;Beskr;Beskr2;X;No;Floor;Lden;Leq;Lnight;Z_UK;X;Y;Z;Buk;Richtung\n" +
-                "7101;Storgata 1;301;207;45;111;Storgata;1;0;1;2;61.0;62.5;52.0;10.0;597010.5;6643020.5;13.6;0;O\n\n");
+                "7101;Storgata 1;301;207;45;111;Storgata;1;0;1;2;61.0;62.5;52.0;10.0;597010.5;6643020.5;13.6;0;O");
             Svar(("Velg situasjoner", Kryss("Basis")), ("Velg kilde", Velg("Veg")));
             Kjør(enImpSource.CadnaText_2, enFletting.NullstillErstatt, enDatabredde.Hybrid, Fil("cadna2.txt"));
             IngenFeil();
@@ -282,7 +282,9 @@ namespace Stoybygg.Tests
                     clsCSys.AddCSystem(new clsCSys(cs.Item1, cs.Item2, 2, cs.Item3));
             // Written in Encoding.Default, which the reader uses: UTF-8 under Mono's UTF-8 locales,
             // ASCII without a locale (then Æ comes back as '?' on both sides)
-            File.WriteAllText(Fil("gab.csv"), Gab(300001, "Ærfuglveien", "12", "B") + "\n", Encoding.Default);
+            // A header line is skipped, in UTM 32 as in UTM 33
+            File.WriteAllText(Fil("gab.csv"), "ByggNr;Gatenavn;Gatenavnkode;Husnummer;Bokstav;Undernummer;Postnr;Poststed;Kommunenummer;Gnr;Bnr;ByggTypeNr;" +
+                "Etasjer;Dato;KoordNord;KoordØst;Boliger;Statuskode\n" + Gab(300001, "Ærfuglveien", "12", "B") + "\n", Encoding.Default);
             string gate = Encoding.Default.GetString(Encoding.Default.GetBytes("Ærfuglveien"));
             // As the menu item does: the file and the coordinate system (UTM 32) are asked for
             Svar(("Velg fil som inneholder matrikkel-data", Åpne(Fil("gab.csv"))),
@@ -402,7 +404,7 @@ namespace Stoybygg.Tests
         }
 
         [Fact]
-        public void FeilformetLinjeAvbryterOgLarMinnetVære()
+        public void FeilformetFilMeldesEnGangOgLarMinnetVære()
         {
             inMod.bygninger.Add(NyBygning(9, "Lia 9", 50));
             File.WriteAllText(Fil("feil.csv"), Gab(300001, "Lia", "1", "") + "\n300002;Lia;1234;2\n", Encoding.Default);
@@ -411,6 +413,12 @@ namespace Stoybygg.Tests
             Assert.Equal("Feil ved import av bygninger fra '" + Fil("feil.csv") + "' (Opprette innhold)", feil.ErrMsg);
             Assert.StartsWith("Feil i syntaks", feil.ExMsg);
             Assert.True(inMod.signal.InModStatus.IOError);
+            Assert.Equal(9, inMod.bygninger.Single().bygningsnummer);
+
+            // A file that is no archive file, imported as one
+            while (inMod.signal.ErrorQueue.TryDequeue(out _)) { }
+            Kjør(enImpSource.ByggFil, enFletting.NullstillErstatt, enDatabredde.Full, Fil("feil.csv"));
+            Assert.Equal("Feil ved import av bygninger fra '" + Fil("feil.csv") + "' (Opprette innhold)", inMod.signal.ErrorQueue.Single().ErrMsg);
             Assert.Equal(9, inMod.bygninger.Single().bygningsnummer);
         }
     }

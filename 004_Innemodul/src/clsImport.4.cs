@@ -256,7 +256,7 @@ namespace Innemodul
                     // Both semicolon and tab act as field separators. Coordinates are expected in
                     // fields 14 and 15.
                     Parts = line.Split(new char[] {';','\t'});
-                    if (CSysSource != 25833)
+                    if (CSysSource != 25833 && Parts.Length >= 18 && int.TryParse(Parts[0], out _))
                     {
                         x = Parts[14].Trim();
                         y = Parts[15].Trim();

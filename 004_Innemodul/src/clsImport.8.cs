@@ -203,10 +203,6 @@ namespace Innemodul
 
                         Linje = sr.ReadLine();
 
-                        // This skips the last line of the file, since EndOfStream is already true
-                        // after reading it. A data row on the last line is never imported.
-                        if (sr.EndOfStream)
-                            continue;
                         if (Linje.Trim().Length == 0)
                             continue;
 
@@ -588,10 +584,6 @@ namespace Innemodul
 
                         Linje = sr.ReadLine();
 
-                        // This skips the last line of the file, since EndOfStream is already true
-                        // after reading it. A data row on the last line is never imported.
-                        if (sr.EndOfStream)
-                            continue;
                         if (Linje.Trim().Length == 0)
                             continue;
 

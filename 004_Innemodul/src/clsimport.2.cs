@@ -57,7 +57,7 @@ namespace Innemodul
                     ret = ret && KoordinatTransformasjon(temp, CSysSource, InModSignal, What);
                     // The file template caps the usable data width. Example: asking for full width
                     // from a file saved as summary only lowers bredde to summary, with a warning.
-                    if (bredde > template.databredde)
+                    if (ret && bredde > template.databredde)
                     {
                         lock (clsInMod.SignalLock)
                         {
