@@ -185,6 +185,10 @@ namespace Stoybygg.Tests
         {
             Start();
             Assert.Contains(besvart, s => s.StartsWith("frmUserInfo"));
+            // The reference lists shipped beside the program are read, with no error
+            Assert.DoesNotContain(InMod.Errors.Concat(InMod.signal.ErrorQueue), e => e.ErrMsg.Contains(".txt"));
+            Assert.Equal(("Bergen", "111 - Enebolig", "Yttervegg"), (Bygning.kommunenr2navn[4601],
+                Bygning.byggtypeliste[Bygning.byggtypeindex[111]].desc, ElementKategori.elementkategoriindex["04.08"]));
             Assert.Same(m, InMod.ByggTabell.MdiParent);
             Assert.True(InMod.ByggTabell.Visible);
             Assert.Equal(Application.ProductName + " v." + Application.ProductVersion, m.Text);

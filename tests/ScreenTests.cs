@@ -204,38 +204,30 @@ namespace Stoybygg.Tests
         [Fact]
         public void Listevalg_i_tabell_og_detaljer_lagrer_koden_ikke_teksten()
         {
-            Bygning.kommuneliste.Add(new KommuneStruct(1103, "Stavanger", 11, "Rogaland"));
-            Bygning.byggtypeliste.Add(new ByggtypeStruct(111, "111 - Enebolig"));
-            ElementKategori.elementkategoriliste.Add(new ElementKategoriStruct("01.01", "Yttervegg"));
-            try
-            {
-                Bygning b = LagBygning(101, 62);
-                inMod.bygninger.Add(b);
-                frmByggTabell tab = ÅpneTabell();
-                DataGridView dgv = tab.dataGridView;
-                // Municipality: the tree shows only when the cell is clicked, and a pick sets it
-                TreeView tre = (TreeView)dgv.Columns["kommune"].Tag;
-                Assert.False(tre.Visible);
-                dgv.CurrentCell = dgv.Rows[0].Cells["kommune"];
-                tab.GetType().GetMethod("dgv_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(tab, new object[] { dgv, new DataGridViewCellEventArgs(dgv.CurrentCell.ColumnIndex, 0) });
-                Assert.True(tre.Visible);
-                tre.SelectedNode = tre.Nodes["11"].Nodes["1103"];
-                Assert.Equal(1103, b.kommune);
-                Assert.False(tre.Visible);
-                // Building type and element category are picked by their text and stored by code
-                VelgIListe(dgv, 0, "byggtyp", "111 - Enebolig");
-                Assert.Equal(111, b.bygningstype);
-                Klikk(tab, "bygningsdetaljer_Click");
-                VelgIListe(Kontroll<DataGridView>(inMod.ByggDetaljer, "elem_dgv"), 0, "kategori", "Yttervegg");
-                Assert.Equal("01.01", b.bygningselement[0].kategori);
-            }
-            finally
-            {
-                Bygning.kommuneliste.RemoveAt(Bygning.kommuneliste.Count - 1);
-                Bygning.byggtypeliste.RemoveAt(Bygning.byggtypeliste.Count - 1);
-                ElementKategori.elementkategoriliste.RemoveAt(ElementKategori.elementkategoriliste.Count - 1);
-            }
+            // The lists shipped beside the program, read as the start reads them
+            Assert.True(inMod.HentKommuner(Bygning.fylkeliste, Bygning.kommuneliste, Bygning.kommunenavn2nr, Bygning.kommunenr2navn, Bygning.kommuneindex));
+            Assert.True(inMod.HentByggtyper(Bygning.byggtypeliste, Bygning.byggtypenavn2nr, Bygning.byggtypenr2navn, Bygning.byggtypeindex));
+            Assert.True(inMod.HentElemKategorier(ElementKategori.elementkategoriliste, ElementKategori.elementkategoriindex, ElementKategori.elementkategoricount));
+            Bygning b = LagBygning(101, 62);
+            inMod.bygninger.Add(b);
+            frmByggTabell tab = ÅpneTabell();
+            DataGridView dgv = tab.dataGridView;
+            // Municipality: the tree shows only when the cell is clicked, and a pick sets it
+            TreeView tre = (TreeView)dgv.Columns["kommune"].Tag;
+            Assert.False(tre.Visible);
+            dgv.CurrentCell = dgv.Rows[0].Cells["kommune"];
+            tab.GetType().GetMethod("dgv_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tab, new object[] { dgv, new DataGridViewCellEventArgs(dgv.CurrentCell.ColumnIndex, 0) });
+            Assert.True(tre.Visible);
+            tre.SelectedNode = tre.Nodes["11"].Nodes["1103"];
+            Assert.Equal(1103, b.kommune);
+            Assert.False(tre.Visible);
+            // Building type and element category are picked by their text and stored by code
+            VelgIListe(dgv, 0, "byggtyp", "111 - Enebolig");
+            Assert.Equal(111, b.bygningstype);
+            Klikk(tab, "bygningsdetaljer_Click");
+            VelgIListe(Kontroll<DataGridView>(inMod.ByggDetaljer, "elem_dgv"), 0, "kategori", "Yttervegg");
+            Assert.Equal("04.08", b.bygningselement[0].kategori);
         }
 
         [Fact]
