@@ -317,6 +317,58 @@ namespace Stoybygg.Tests
         }
 
         [Fact]
+        public void MeasureReportsRunWithoutAMeasureAndShowOneMadeOnTheSituasjonsdataTab()
+        {
+            string[] rapporter = { "detaljer_Lannerio", "Huseierrapport", "Tiltaksrapport" };
+            // As fresh from Import ▸ CADNA: Basis and Tiltak 1, but no measure.
+            im.bygninger[0].tiltak.Clear();
+            foreach (string rapport in rapporter)
+            {
+                string t = Åpne(rapport);
+                Assert.True(t != null, rapport + ": " + string.Join("; ", im.signal.ErrorQueue.Select(e => e.ErrMsg)));
+                Assert.All(Tabell(t, "Datakilde Innemodul_StøyInne"), r => Assert.Contains("TILTAKBESKRIVELSE=;", r["rappar"]));
+            }
+
+            // The measure as the user makes it in Bygning…, tab Situasjonsdata, situation Tiltak 1.
+            using (frmByggDetaljer f = im.GUI.InitByggDetaljer(0, im))
+            {
+                T K<T>(string navn) where T : Control => (T)f.Controls.Find(navn, true).Single();
+                f.valgtSituasjon = k.situasjoner.IndexOf(k.FinnSituasjon("Tiltak 1"));
+                f.OppdaterSituasjon();
+                f.OppdaterFelter(clsInMod.UseReducedSpectrum);
+                K<TabControl>("tabBygning").SelectedTab = K<TabPage>("tabPageInnendørs");
+                K<Button>("tiltak_AddTiltak").PerformClick();
+                K<TextBox>("tiltak_SituasjonsBeskrivelseTextBox").Text = "Lydvinduer i stue";
+                f.ValidateChildren();
+                CheckedListBox inne = K<CheckedListBox>("checkedListBox2");
+                inne.SetItemChecked(inne.FindStringExact("Skifte vindu"), true);
+                K<Button>("btnAdd").PerformClick();
+                DataGridView dgv = K<DataGridView>("kostnad_dgv");
+                foreach (var (kol, verdi) in new[] { ("kostnadspost", "Vinduer stue"), ("beløp", "18000") })
+                {
+                    dgv.CurrentCell = dgv.Rows[0].Cells[kol];
+                    Assert.True(dgv.BeginEdit(true));
+                    dgv.EditingControl.Text = verdi;
+                    Assert.True(dgv.EndEdit());
+                }
+                f.Close();
+            }
+            foreach (string rapport in rapporter)
+            {
+                string t = Åpne(rapport);
+                Assert.All(Tabell(t, "Datakilde Innemodul_StøyInne"), r => Assert.Contains("TILTAKBESKRIVELSE=Lydvinduer i stue;", r["rappar"]));
+                Assert.Contains("TILTAKTYPEBESKRIVELSE=Skifte vindu", Tabell(t, "Datakilde Innemodul_tiltaksliste").Single()["rappar"]);
+                if (rapport != "detaljer_Lannerio")
+                    Assert.All(Tabell(t, "Datakilde Rominfo"), r => Assert.Equal("Lydvinduer i stue", r["tiltakbeskrivelse"]));
+                if (rapport == "Tiltaksrapport")
+                {
+                    var kost = Tabell(t, "Datakilde kostnadsListe").Single();
+                    Assert.Equal(("Vinduer stue", F(18000)), (kost["kostnadspost"], kost["beløp"]));
+                }
+            }
+        }
+
+        [Fact]
         public void MakeReportWritesTheBuildingsLevelsInTheTaskFilesFormat()
         {
             MethodInfo lag = typeof(clsInMod).GetMethod("MakeReport", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -1780,9 +1780,8 @@ namespace Innemodul
                     else
                         ht2["PREINNENIVÅ"] = "-";
 
-                    // FinnTiltak is dereferenced without a null check, so the building must have a
-                    // measure for the post situation whenever a room has indoor noise entries.
-                    ht2["TILTAKBESKRIVELSE"] = b.FinnTiltak(postSit).beskrivelse;
+                    Tiltak til = b.FinnTiltak(postSit);
+                    ht2["TILTAKBESKRIVELSE"] = til != null ? til.beskrivelse : "";
                     stoyIn.rappar = ht2;
 
                     foreach (Tiltak t in b.tiltak)
