@@ -509,14 +509,14 @@ namespace Innemodul
             try
             {
               // Deletes in reverse taborder, so child tables are emptied before the building rows
-              // they refer to.
+              // they refer to. A table not read at this width (no entry in ToBeDeletedIDs) is left.
               for (int tableix = taborder.Count - 1; tableix >= 0; tableix--)
               {
                 table = taborder[tableix];
                 if (table == "bygning")
                   DBBatchInserterDeleter<long>.DeleteIDBatch(
                     DBconn, transaction, table, ToBeDeletedNos, 500);
-                else
+                else if (ToBeDeletedIDs.ContainsKey(table))
                   DBBatchInserterDeleter<byte[]>.DeleteIDBatch(
                     DBconn, transaction, table, ToBeDeletedIDs[table], 500);
               }

@@ -244,10 +244,11 @@ namespace Innemodul
             {
                 return false;
             }
-            // The edited settings are copied into the shared settings object before the connection
-            // is tested, so they stay in memory even if the connection fails.
+            // The edited settings are tried in a new object. If the connection fails, the choice
+            // it replaced is put back, so a failed choice is neither used nor saved.
+            DBInf forrige = opp.dbinfo;
+            opp.dbinfo = new DBInf();
             frm.GetData(opp.dbinfo);
-            opp.OppsettEndret = true;
 
             dbconn = new clsDataIO();
             if (opp.dbinfo.connType == enDBConntype.OraOleDb)  // connect to Oracle datbase
@@ -280,10 +281,12 @@ namespace Innemodul
                     Signal.MsgQueue.Enqueue(new typProgress("DB Oppkobling", "Oppkobling til database feilet", 0, TimeSpan.Zero, false));
                     dbconn.Errors.TransferTo(Signal.ErrorQueue);
                 }
+                opp.dbinfo = forrige;
             }
             else
             {
                 // save settings
+                opp.OppsettEndret = true;
                 bool OK = opp.SaveSettings(Signal);
                 string txt = OK ? "og lagring av oppsett OK" : "men lagring av oppsett feilet";
 

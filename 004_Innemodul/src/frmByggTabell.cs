@@ -283,15 +283,16 @@ namespace Innemodul
 			ComboBox cbs = toolStrip_situasjonComboBox.Control as ComboBox;
 			ComboBox ckl = toolStrip_kildeComboBox.Control as ComboBox;
 			// The combo boxes are bound before the preselection is applied. Setting SelectedItem
-			// raises SelectedIndexChanged, and that event fills currSituasjon and currKilde.
+			// raises SelectedIndexChanged, and that event fills currSituasjon and currKilde. The
+			// preselection is found by name: a fetch from the database replaces the configuration.
 			cbs.DataSource = InModSignal.InModKonfig.konfig.situasjoner;
 			cbs.DisplayMember = "navn";
 			if (origSit != null)
-				cbs.SelectedItem = origSit;
+				cbs.SelectedItem = InModSignal.InModKonfig.konfig.FinnSituasjon(origSit.navn);
 			ckl.DataSource = InModSignal.InModKonfig.konfig.kilder;
 			ckl.DisplayMember = "navn";
 			if (origKld != null)
-				ckl.SelectedItem = origKld;
+				ckl.SelectedItem = InModSignal.InModKonfig.konfig.FinnKilde(origKld.navn);
 
 			// The handler is attached only after the initial binding, so filling the grid does not
 			// push every change out to the child windows during load.
