@@ -309,6 +309,20 @@ namespace Stoybygg.Tests
             Assert.Equal(55, ny.lydisolering.spekter[0].getSpekterverdier(true)[16]);
             Felt<ToolStripMenuItem>(k, "oppdatereBygningerToolStripMenuItem").PerformClick();
             Assert.Equal(55, iBygg.lydisolering.spekter[0].getSpekterverdier(true)[16]);
+            // Another element's ID typed in the new row is refused; the user stays in the cell
+            string id = ny.konstruksjonsId;
+            dgv.CurrentCell = dgv.Rows[dgv.Rows.Count - 1].Cells["konstruksjonsID"];
+            Assert.True(dgv.BeginEdit(true));
+            dgv.EditingControl.Text = InMod.konstruksjoner[0].konstruksjonsId;
+            Assert.False(dgv.EndEdit());
+            Assert.True(dgv.IsCurrentCellInEditMode);
+            Assert.Equal("KonstruksjonsID må være unik", dgv.CurrentCell.ErrorText);
+            Assert.Equal(id, ny.konstruksjonsId);
+            // The program goes on: an ID of its own is taken
+            dgv.EditingControl.Text = "Ny vegg";
+            Assert.True(dgv.EndEdit());
+            Assert.Equal("Ny vegg", ny.konstruksjonsId);
+            Assert.Equal("", dgv.CurrentCell.ErrorText);
             k.Close();
         }
 

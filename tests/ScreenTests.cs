@@ -308,6 +308,8 @@ namespace Stoybygg.Tests
         public void Tabell_ny_kopier_og_slett_bygning()
         {
             inMod.bygninger.Add(LagBygning(101, 62));
+            // The main window closes the table for each load and opens a new one afterwards
+            ÅpneTabell().Close();
             frmByggTabell tab = ÅpneTabell();
             MedInput("202", () => Klikk(tab, "bindingNavigatorAddNewItem_Click"));
             Assert.Equal(2, inMod.bygninger.Count);

@@ -15,6 +15,9 @@ namespace Innemodul
 		{
 			if (disposing && (components != null))
 			{
+				// Mono's BindingSource.Dispose leaves it on the model's list: a closed table's
+				// grid would still take (and break off) the list's changes meant for the open one.
+				bindingSource.DataSource = null;
 				components.Dispose();
 			}
 			base.Dispose(disposing);

@@ -1106,7 +1106,6 @@ namespace Støybygg_3
 				if (!ValidateID(e.RowIndex, e.FormattedValue.ToString())) {
 					// Cancelling keeps the user in the cell with the error text shown. CellEndEdit
 					// clears the text once editing ends.
-					elem_dgv.EndEdit();
 					elem_dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = "KonstruksjonsID må være unik";
 					e.Cancel = true;
 				}
