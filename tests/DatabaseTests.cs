@@ -221,9 +221,46 @@ namespace Stoybygg.Tests
             Assert.Equal("db", inMod.bygninger.Single(b => b.bygningsnummer == 101).kommentarer);
         }
 
+        /// <summary>"Lagre" right after a CADNA import, at the width the import leaves (Støy: no picture or place tables).</summary>
+        [Fact]
+        public void StoreRightAfterACadnaImportWritesTheBuildings()
+        {
+            string fil = Koble("cadna.sqlite");
+            string cadna = Path.Combine(mappe, "cadna.txt");
+            File.WriteAllText(cadna, "ID;Type;Adr;Nr;Bruk;No;Floor;Lden;Leq;Lnight;Z_UK;X;Y;Z;Buk;Richtung;Vol;Areal\n" +
+                "7001;111;Storgata;1;B;1;1;58.5;60.1;50.2;10.0;597010.5;6643020.5;14.5;0;S;30;12\n" +
+                "7002;111;Storgata;3;B;1;1;55.0;56.0;47.0;10.0;597030.5;6643020.5;14.5;0;S;30;12\n" +
+                "7003;121;Lia;2;B;1;1;-INF;48.0;40.0;8.0;597100.0;6643100.0;9.5;0;NO;30;12\n\n");
+            // As ImportTests: the standard construction library, the menu's dialogs answered, the worker awaited
+            typeof(clsInMod).GetMethod("LagKonstruksjoner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(inMod, new object[] { inMod.konstruksjoner, false });
+            Svar<frmVelgSitKld>(f => f.Text == "Velg situasjoner", f =>
+            {
+                f.Controls.OfType<CheckBox>().First(c => c.Text == "Basis").Checked = true;
+                ((IButtonControl)f.AcceptButton).PerformClick();
+            });
+            Svar<frmVelgSitKld>(f => f.Text == "Velg kilde", f => f.Controls.OfType<RadioButton>().First(r => r.Visible && r.Text.StartsWith("Veg")).Checked = true);
+            Assert.True(inMod.GetIOLock("test", "DatabaseTests"));
+            SynchronizationContext sc = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            try { new clsImport(Sig, inMod.bygninger, inMod.konstruksjoner).OnImport(enImpSource.Cadna, enFletting.NullstillErstatt, enDatabredde.Hybrid, cadna, "__SKIP__", -1, -1, true); }
+            finally { SynchronizationContext.SetSynchronizationContext(sc); }
+            for (int i = 0; i < 600 && inMod.CheckIOLock(); i++) Thread.Sleep(50);
+            Assert.Empty(svar);
+            Assert.Equal(3, inMod.bygninger.Count);
+            Assert.Equal(enDatabredde.Støy, Sig.InModKonfig.konfig.databredde);
+
+            Kjør(enDbIO.StoreDB, null, Sig.InModKonfig.konfig.databredde, enFletting.Ingen, 0);
+
+            Assert.True(Sig.ErrorQueue.IsEmpty, Feil());
+            Assert.Equal(3, Tell(fil, "SELECT count(*) AS N FROM Bygning"));
+            Assert.Equal(3, Tell(fil, "SELECT count(*) AS N FROM Fasadepunkt"));
+        }
+
         /// <summary>
         /// Memory holds 101 (changed) and 103; the database holds 101 and 102. Each merge rule
-        /// keeps a different set, and takes 101 from a different side.
+        /// keeps a different set, and takes 101 from a different side. The facade points of memory
+        /// (with a level in Basis, as from a CADNA import) stay where no database building replaces them.
         /// </summary>
         [Theory]
         [InlineData(enFletting.NullstillErstatt, new long[] { 101, 102 }, "db")]
@@ -235,8 +272,11 @@ namespace Stoybygg.Tests
         {
             Koble("import.sqlite");
             Lagre(Lag(101, "Storgata 1", "db"), Lag(102, "Bakken 2"));
-            inMod.bygninger.Add(Lag(101, "Storgata 1", "minne"));
-            inMod.bygninger.Add(Lag(103, "Lia 3"));
+            foreach (Bygning b in new[] { Lag(101, "Storgata 1", "minne"), Lag(103, "Lia 3") })
+            {
+                b.fasadepunkt[0].utesituasjoner.Add(new Utesituasjon(b.fasadepunkt[0], Guid.NewGuid().ToByteArray(), Sig.InModKonfig.konfig.situasjoner[0]));
+                inMod.bygninger.Add(b);
+            }
 
             Svar<frmVelgFlettingForm>(f => true, f =>
             {
@@ -250,6 +290,7 @@ namespace Stoybygg.Tests
             Assert.True(Sig.ErrorQueue.IsEmpty, Feil());
             Assert.Equal(numre, Numre());
             Assert.Equal(kommentar101, inMod.bygninger[0].kommentarer);
+            Assert.All(inMod.bygninger, b => Assert.Single(b.fasadepunkt));
         }
 
         [Fact]
@@ -279,6 +320,35 @@ namespace Stoybygg.Tests
             Assert.Equal(enDatabredde.Liste, Sig.InModKonfig.konfig.databredde);
         }
 
+        /// <summary>
+        /// After "Hent fra database" (which replaces the configuration) the table, opened again as
+        /// the main window's timer does, and its "Bygning..." window show the situation chosen before.
+        /// </summary>
+        [Fact]
+        public void FetchedBuildingShowsItsSummaryForTheTablesSituation()
+        {
+            Koble("tabell.sqlite");
+            Lagre(Lag(101, "Storgata 1"));
+            inMod.CurrSit = Sig.InModKonfig.konfig.situasjoner[0];   // Basis, as at the program's start
+            inMod.CurrKld = Sig.InModKonfig.konfig.kilder[1];
+
+            Kjør(enDbIO.GetDB, "101", enDatabredde.BredTabell, enFletting.Ingen);
+
+            inMod.GUI = new clsGUI(Sig, inMod.bygninger, inMod.konstruksjoner);
+            frmByggTabell tab = inMod.ByggTabell = inMod.GUI.InitByggTabell(inMod, inMod.CurrSit, inMod.CurrKld);
+            try
+            {
+                Application.DoEvents();
+                Assert.Same(Sig.InModKonfig.konfig.situasjoner[0], tab.toolStrip_situasjonComboBox.SelectedItem);
+                Assert.Equal("1", Convert.ToString(tab.dataGridView.Rows[0].Cells["antallBruksenheter"].FormattedValue));
+                tab.GetType().GetMethod("bygningsdetaljer_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(tab, new object[] { null, EventArgs.Empty });
+                Assert.Equal("Sammendrag for situasjon: Basis", inMod.ByggDetaljer.Controls.Find("gbxSammendrag", true)[0].Text);
+                Assert.Equal("1", inMod.ByggDetaljer.Controls.Find("bygdata_antallBruksenheter", true)[0].Text);
+            }
+            finally { tab.Close(); }
+        }
+
         /// <summary>An Access file or an Oracle server (no driver here), or a file in a missing folder: reported, nothing stored.</summary>
         [Fact]
         public void UnavailableProviderOrMissingFileIsReportedAndChangesNothing()
@@ -304,6 +374,10 @@ namespace Stoybygg.Tests
             });
             Assert.False(clsDatabase.TestConnectToDB(Sig));
             Assert.Contains(Sig.ErrorQueue, e => e.ErrMsg.Contains("Oracle"));
+            Assert.Equal(fil, Sig.InModKonfig.oppsett.dbinfo.filename);
+            // Avslutt: the windows note their place (AddSetting), then the settings are saved
+            Sig.InModKonfig.oppsett.AddSetting("main", "state", 1);
+            Sig.InModKonfig.oppsett.SaveSettings(Sig);
             Assert.Equal(fil, Lagret().filename);
         }
 

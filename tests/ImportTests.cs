@@ -197,8 +197,9 @@ namespace Stoybygg.Tests
             Svar(("Sett 'Basis' inn som", Knapp("OK")));
             Kjør(enImpSource.ByggFil, enFletting.Erstatt, Konfig.databredde, Fil("fil.dat"), "", false);
             IngenFeil();
-            // Erstatt: buildings in the file replace those with the same number, the rest are added
-            Assert.Equal(new[] { "101 Lia 1 0", "102 Ny adresse 1", "103 Lia 2 1" }, inMod.bygninger.Select(b => b.bygningsnummer + " " + b.adresse + " " + b.fasadepunkt.Count));
+            // Erstatt: buildings in the file replace those with the same number, the rest are added;
+            // 101, not in the file, keeps its facade point
+            Assert.Equal(new[] { "101 Lia 1 1", "102 Ny adresse 1", "103 Lia 2 1" }, inMod.bygninger.Select(b => b.bygningsnummer + " " + b.adresse + " " + b.fasadepunkt.Count));
         }
 
         [Fact]

@@ -31,17 +31,24 @@ namespace Innemodul
                 {
                     signal.MsgQueue.Enqueue(new typProgress(What, "Fletting av bygninger pågår", -999, TimeSpan.Zero, true));
                 }
-                // Situations flagged true in DestSits are removed from every existing building
-                // before merging, so imported data for them replaces the old data instead of
-                // mixing with it.
+                // Situations flagged true in DestSits are removed before merging from the existing
+                // buildings that Oppdater merges an imported building into, so imported data for
+                // them replaces the old data instead of mixing with it. Other buildings keep
+                // theirs: Erstatt swaps whole buildings, Vask and Tilføy add nothing in its place.
+                Dictionary<long, bool> flettes = new Dictionary<long, bool>();
+                if (fletting == enFletting.Oppdater)
+                    foreach (Bygning B in other)
+                        flettes[B.bygningsnummer] = true;
                 foreach (KeyValuePair<Situasjon, bool> P in DestSits)
                 {
                     if (P.Value)
                         foreach (Bygning B in liste)
-                            B.SlettSituasjon(P.Key, false);
+                            if (flettes.ContainsKey(B.bygningsnummer))
+                                B.SlettSituasjon(P.Key, false);
                 }
                 foreach (Bygning B in liste)
                 {
+                    if (!flettes.ContainsKey(B.bygningsnummer)) continue;
                     // Runs backwards so RemoveAt does not shift facade points that have not been
                     // visited yet.
                     i = B.fasadepunkt.Count - 1;
