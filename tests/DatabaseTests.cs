@@ -221,17 +221,14 @@ namespace Stoybygg.Tests
             Assert.Equal("db", inMod.bygninger.Single(b => b.bygningsnummer == 101).kommentarer);
         }
 
-        /// <summary>"Lagre" right after a CADNA import, at the width the import leaves (Støy: no picture or place tables).</summary>
-        [Fact]
-        public void StoreRightAfterACadnaImportWritesTheBuildings()
+        /// <summary>
+        /// A CADNA text import (Basis, road) through the import worker, as ImportTests runs it: the
+        /// standard construction library, the menu's dialogs answered, the worker awaited.
+        /// </summary>
+        private void ImporterCadna(enImpSource kilde, string tekst)
         {
-            string fil = Koble("cadna.sqlite");
-            string cadna = Path.Combine(mappe, "cadna.txt");
-            File.WriteAllText(cadna, "ID;Type;Adr;Nr;Bruk;No;Floor;Lden;Leq;Lnight;Z_UK;X;Y;Z;Buk;Richtung;Vol;Areal\n" +
-                "7001;111;Storgata;1;B;1;1;58.5;60.1;50.2;10.0;597010.5;6643020.5;14.5;0;S;30;12\n" +
-                "7002;111;Storgata;3;B;1;1;55.0;56.0;47.0;10.0;597030.5;6643020.5;14.5;0;S;30;12\n" +
-                "7003;121;Lia;2;B;1;1;-INF;48.0;40.0;8.0;597100.0;6643100.0;9.5;0;NO;30;12\n\n");
-            // As ImportTests: the standard construction library, the menu's dialogs answered, the worker awaited
+            string cadna = Path.Combine(mappe, Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(cadna, tekst);
             typeof(clsInMod).GetMethod("LagKonstruksjoner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(inMod, new object[] { inMod.konstruksjoner, false });
             Svar<frmVelgSitKld>(f => f.Text == "Velg situasjoner", f =>
@@ -243,10 +240,43 @@ namespace Stoybygg.Tests
             Assert.True(inMod.GetIOLock("test", "DatabaseTests"));
             SynchronizationContext sc = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-            try { new clsImport(Sig, inMod.bygninger, inMod.konstruksjoner).OnImport(enImpSource.Cadna, enFletting.NullstillErstatt, enDatabredde.Hybrid, cadna, "__SKIP__", -1, -1, true); }
+            try { new clsImport(Sig, inMod.bygninger, inMod.konstruksjoner).OnImport(kilde, enFletting.NullstillErstatt, enDatabredde.Hybrid, cadna, "__SKIP__", -1, -1, true); }
             finally { SynchronizationContext.SetSynchronizationContext(sc); }
             for (int i = 0; i < 600 && inMod.CheckIOLock(); i++) Thread.Sleep(50);
             Assert.Empty(svar);
+        }
+
+        /// <summary>
+        /// Oppdater from the database (Basis replaces Basis) on buildings from a CADNA import: 102 in
+        /// memory takes the database's room situation in place of its own, 105 keeps its own.
+        /// </summary>
+        [Fact]
+        public void OppdaterGivesTheUpdatedBuildingTheDatabasesRoomSituation()
+        {
+            Koble("oppdater.sqlite");
+            string Cadna(params int[] nr) => "ID;Adresse;Kommune;Gnr;Bnr;Type;Beskr;Beskr2;X;No;Floor;Lden;Leq;Lnight;Z_UK;X;Y;Z;Buk;Richtung\n" +
+                string.Join("", nr.Select(n => n + ";Storgata 1;5001;207;45;111;Storgata;1;0;1;2;61.0;62.5;52.0;10.0;597010.5;6643020.5;13.6;0;O\n"));
+            ImporterCadna(enImpSource.CadnaText_2, Cadna(101, 102, 104));
+            Kjør(enDbIO.StoreDB, null, Sig.InModKonfig.konfig.databredde, enFletting.Ingen, 0);
+            inMod.bygninger.Clear();
+            ImporterCadna(enImpSource.CadnaText_2, Cadna(102, 105));
+
+            Kjør(enDbIO.ImportDB, "", enDatabredde.Full, enFletting.Oppdater);
+
+            Assert.True(Sig.ErrorQueue.IsEmpty, Feil());
+            Assert.Equal(new[] { "102 1 1", "105 1 1", "101 1 1", "104 1 1" }, inMod.bygninger.Select(b => b.bygningsnummer + " " + b.fasadepunkt.Count + " " +
+                b.bruksenheter.SelectMany(e => e.rom).SelectMany(r => r.romsituasjoner).Count()));
+        }
+
+        /// <summary>"Lagre" right after a CADNA import, at the width the import leaves (Støy: no picture or place tables).</summary>
+        [Fact]
+        public void StoreRightAfterACadnaImportWritesTheBuildings()
+        {
+            string fil = Koble("cadna.sqlite");
+            ImporterCadna(enImpSource.Cadna, "ID;Type;Adr;Nr;Bruk;No;Floor;Lden;Leq;Lnight;Z_UK;X;Y;Z;Buk;Richtung;Vol;Areal\n" +
+                "7001;111;Storgata;1;B;1;1;58.5;60.1;50.2;10.0;597010.5;6643020.5;14.5;0;S;30;12\n" +
+                "7002;111;Storgata;3;B;1;1;55.0;56.0;47.0;10.0;597030.5;6643020.5;14.5;0;S;30;12\n" +
+                "7003;121;Lia;2;B;1;1;-INF;48.0;40.0;8.0;597100.0;6643100.0;9.5;0;NO;30;12\n");
             Assert.Equal(3, inMod.bygninger.Count);
             Assert.Equal(enDatabredde.Støy, Sig.InModKonfig.konfig.databredde);
 

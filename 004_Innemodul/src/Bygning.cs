@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Data.OleDb;
+using System.Linq;
 using System.Text;
 using CommonUtils;
 
@@ -1242,13 +1243,15 @@ namespace Innemodul
         /// origin_existing origin" of their room situations, built as clsImport.MetodeValg builds
         /// them (imported side: the first room; an empty origin is ""). When the pairs disagree the
         /// most careful one wins (Z before B before A); without any known key the existing unit is
-        /// left alone (Z).
+        /// left alone (Z). An existing unit with no room situation left (all of them replaced) has
+        /// nothing to keep apart: the imported unit is merged into it (A).
         /// </summary>
         private static string VelgMetode(Bruksenhet ob, Bruksenhet eb, Dictionary<string, string> UseMethodABZ, out string nøkkel)
         {
             string res = "";
             nøkkel = "";
             if (ob.rom.Count == 0 || UseMethodABZ == null) return "Z";
+            if (!eb.rom.Any(r => r.romsituasjoner.Count > 0)) return "A";
             foreach (Romsituasjon ors in ob.rom[0].romsituasjoner)
             {
                 string oo = ors.opprinnelse;
