@@ -293,6 +293,9 @@ namespace Stoybygg.Tests
         {
             Start();
             Importer(LagArkiv("arkiv.dat", 301));
+            // Opened and closed once before
+            Klikk("TSkonstruksjoner");
+            Felt<frmKonstruksjoner>("EditKonstruk").Close();
             Klikk("TSkonstruksjoner");
             frmKonstruksjoner k = Felt<frmKonstruksjoner>("EditKonstruk");
             Assert.Equal(InMod.konstruksjoner.Count, Felt<DataGridView>(k, "elem_dgv").Rows.Count);
@@ -323,6 +326,10 @@ namespace Stoybygg.Tests
             Assert.True(dgv.EndEdit());
             Assert.Equal("Ny vegg", ny.konstruksjonsId);
             Assert.Equal("", dgv.CurrentCell.ErrorText);
+            // The navigator's delete takes the row out of the list and the grid
+            Felt<ToolStripButton>(k, "bindingNavigatorDeleteItem").PerformClick();
+            Assert.DoesNotContain(ny, InMod.konstruksjoner);
+            Assert.Equal(InMod.konstruksjoner.Count, dgv.Rows.Count);
             k.Close();
         }
 

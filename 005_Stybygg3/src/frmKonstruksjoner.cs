@@ -1156,6 +1156,9 @@ namespace Støybygg_3
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && (components != null)) {
+				// Mono's BindingSource.Dispose leaves it on the model's list: a closed editor's
+				// grid would still take (and break off) the list's changes meant for the open one.
+				bndSrc.DataSource = null;
 				components.Dispose();
 			}
 			base.Dispose(disposing);
