@@ -285,6 +285,14 @@ namespace Stoybygg.Tests
             Assert.True(Sig.ErrorQueue.IsEmpty, Feil());
             Assert.Equal(3, Tell(fil, "SELECT count(*) AS N FROM Bygning"));
             Assert.Equal(3, Tell(fil, "SELECT count(*) AS N FROM Fasadepunkt"));
+
+            // A second Lagre of the same buildings ("Lagre likevel?" Ja): no path is inserted twice,
+            // and none points at an element the file lacks.
+            Svar<Form>(f => f.Text == "Ingen bygninger er endret. Lagre likevel?", f => f.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick());
+            Kjør(enDbIO.StoreDB, null, Sig.InModKonfig.konfig.databredde, enFletting.Ingen, 0);
+            Assert.Empty(svar);
+            Assert.True(Sig.ErrorQueue.IsEmpty, Feil());
+            Assert.Equal(0, Tell(fil, "SELECT count(*) AS N FROM Lydveg WHERE NOT EXISTS (SELECT NULL FROM Bygningselement WHERE Bygningselement.id = Lydveg.bygningselement)"));
         }
 
         /// <summary>

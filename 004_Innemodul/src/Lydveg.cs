@@ -593,7 +593,9 @@ namespace Innemodul
 
             try
             {
-                if (!tables.ContainsKey(bnavn)) return true;
+                // A path is written only with the building elements it points at (GetTable finds
+                // stored paths through them), so a store below full width leaves the table alone.
+                if (!tables.ContainsKey(bnavn) || !tables.ContainsKey("bygningselement")) return true;
                 table = tables[bnavn];
                 tabidxs = tabidcs[bnavn];
                 idstrg = CU.Bytes2Hash(Guid_);
