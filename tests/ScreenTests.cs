@@ -287,6 +287,23 @@ namespace Stoybygg.Tests
             Assert.Equal(1, f.HentAktivIndeks());
             Klikk(f, "FlyttBildeOpp");
             Assert.Equal("Fasade mot veg", b.bilder[0].beskrivelse);
+
+            // A description typed for the second picture, and the box left as a user does
+            cmb.SelectedIndex = 1;
+            TextBox txt = Kontroll<TextBox>(f, "txtBeskrivelse");
+            Assert.True(txt.Focus());
+            txt.Text = "Forst";
+            Assert.True(cmb.Focus());
+            Application.DoEvents();
+            Assert.Equal(new[] { "Fasade mot veg", "Forst" }, b.bilder.Select(x => x.beskrivelse).ToArray());
+            Assert.Equal("Forst", txt.Text);
+            // and a category picked for it
+            ComboBox kat = Kontroll<ComboBox>(f, "cmbKategori");
+            Assert.True(kat.Focus());
+            kat.SelectedIndex = 1;
+            Assert.True(cmb.Focus());
+            Application.DoEvents();
+            Assert.Equal(new[] { enBildeKlasse.Ukjent, enBildeKlasse.Kart }, b.bilder.Select(x => x.bildeKlasse).ToArray());
         }
 
         [Fact]
