@@ -304,6 +304,14 @@ namespace Stoybygg.Tests
             Assert.True(cmb.Focus());
             Application.DoEvents();
             Assert.Equal(new[] { enBildeKlasse.Ukjent, enBildeKlasse.Kart }, b.bilder.Select(x => x.bildeKlasse).ToArray());
+            // and a dwelling unit: a box left without one lets the user go on
+            ComboBox bru = Kontroll<ComboBox>(f, "cmbBruksenhet");
+            Assert.True(bru.Focus());
+            Assert.True(cmb.Focus());
+            Assert.True(bru.Focus());
+            bru.SelectedIndex = 0;
+            Assert.True(cmb.Focus());
+            Assert.Equal(new[] { "", "H0101" }, b.bilder.Select(x => x.bruksenhet).ToArray());
         }
 
         [Fact]

@@ -274,6 +274,8 @@ namespace Innemodul
                     cmbKategori.DataBindings.Add(b);
 
                     b = new Binding("SelectedValue", (object)bygningen.bilder[grafikkComboBox.SelectedIndex], "bruksenhet");
+                    // No unit chosen is "" in the picture; Mono would write DBNull and keep the focus
+                    b.DataSourceNullValue = "";
                     FjernBindinger(cmbBruksenhet);
                     cmbBruksenhet.DataBindings.Add(b);
 
