@@ -298,13 +298,25 @@ namespace Stoybygg.Tests
             Felt<frmKonstruksjoner>("EditKonstruk").Close();
             Klikk("TSkonstruksjoner");
             frmKonstruksjoner k = Felt<frmKonstruksjoner>("EditKonstruk");
-            Assert.Equal(InMod.konstruksjoner.Count, Felt<DataGridView>(k, "elem_dgv").Rows.Count);
+            DataGridView dgv = Felt<DataGridView>(k, "elem_dgv");
+            Assert.Equal(InMod.konstruksjoner.Count, dgv.Rows.Count);
+            // Each element keeps the description typed while it was shown; the box is left as a user does
+            TextBox besk = Felt<TextBox>(k, "byggelement_beskrivelsetextbox");
+            foreach (string tekst in new[] { "Besk A", "Besk B" })
+            {
+                dgv.CurrentCell = dgv.Rows[tekst == "Besk A" ? 0 : 1].Cells["konstruksjonsID"];
+                Assert.True(besk.Focus());
+                besk.Text = tekst;
+                Assert.True(dgv.Focus());
+            }
+            dgv.CurrentCell = dgv.Rows[0].Cells["konstruksjonsID"];
+            Assert.Equal(new[] { "Besk A", "Besk B" }, dgv.Rows.Cast<DataGridViewRow>().Take(2).Select(r => ((Bygningselement)r.DataBoundItem).beskrivelse).ToArray());
+            Assert.Equal("Besk A", besk.Text);
             Felt<ToolStripButton>(k, "bindingNavigatorAddNewItem").PerformClick();
             Bygningselement ny = InMod.konstruksjoner.Last();
             Bygningselement iBygg = ny.CopyNew();
             InMod.bygninger[0].bygningselement.Add(iBygg);
             // 55 dB typed at 1 kHz in the new row
-            DataGridView dgv = Felt<DataGridView>(k, "elem_dgv");
             dgv.CurrentCell = dgv.Rows[dgv.Rows.Count - 1].Cells["R1kHz"];
             Assert.True(dgv.BeginEdit(true));
             dgv.EditingControl.Text = "55";

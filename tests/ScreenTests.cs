@@ -265,6 +265,42 @@ namespace Stoybygg.Tests
             DataGridView sdg = Kontroll<DataGridView>(f, "sammendrag_dgv");
             Assert.Equal(70.0.ToString("N1"), Convert.ToString(sdg.Rows[0].Cells[4].Value));
             Assert.Equal("Storgata 102", Kontroll<TextBox>(f, "bygdata_adresseTextBox").Text);
+
+            // Each element and each measure keeps the description typed while it was shown; the
+            // box is left each time as a user does
+            Bygning b = inMod.bygninger[1];
+            b.bygningselement.Add(new Bygningselement(Id(), "00.00"));
+            TabControl faner = Kontroll<TabControl>(f, "tabBygning");
+            faner.SelectedTab = Kontroll<TabPage>(f, "tabPageBygningselement");
+            DataGridView edg = Kontroll<DataGridView>(f, "elem_dgv");
+            TextBox besk = Kontroll<TextBox>(f, "byggelement_beskrivelsetextbox");
+            void Skriv(TextBox boks, string tekst, Control ut)
+            {
+                Assert.True(boks.Focus());
+                boks.Text = tekst;
+                Assert.True(ut.Focus());
+                Application.DoEvents();
+            }
+            edg.CurrentCell = edg.Rows[0].Cells["kategori"];
+            Skriv(besk, "Besk A", edg);
+            edg.CurrentCell = edg.Rows[1].Cells["kategori"];
+            Skriv(besk, "Besk B", edg);
+            edg.CurrentCell = edg.Rows[0].Cells["kategori"];
+            Assert.Equal(new[] { "Besk A", "Besk B" }, b.bygningselement.Select(x => x.beskrivelse).ToArray());
+            Assert.Equal("Besk A", besk.Text);
+            faner.SelectedTab = Kontroll<TabPage>(f, "tabPageInnendørs");
+            ToolStripComboBox sit = Felt<ToolStripComboBox>(f, "TScmbSituasjon");
+            TextBox tbesk = Kontroll<TextBox>(f, "tiltak_SituasjonsBeskrivelseTextBox");
+            DataGridView kost = Kontroll<DataGridView>(f, "kostnad_dgv");
+            foreach (int s in new[] { 0, 1 })
+            {
+                sit.SelectedIndex = s;
+                Kontroll<Button>(f, "tiltak_AddTiltak").PerformClick();
+                Skriv(tbesk, "Tiltak S" + s, kost);
+            }
+            sit.SelectedIndex = 0;
+            Assert.Equal(new[] { "Tiltak S0", "Tiltak S1" }, b.tiltak.Select(x => x.beskrivelse).ToArray());
+            Assert.Equal("Tiltak S0", tbesk.Text);
         }
 
         [Fact]

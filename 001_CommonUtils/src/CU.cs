@@ -655,6 +655,21 @@ namespace CommonUtils
         }
 
         /// <summary>
+        /// Removes the control's bindings. Mono's DataBindings.Clear leaves a removed binding hooked
+        /// to the control, so it would go on writing the control's value into the object it was
+        /// made for when the control is left; it is turned off first.
+        /// </summary>
+        public static void FjernBindinger(Control c)
+        {
+            foreach (Binding b in c.DataBindings)
+            {
+                b.DataSourceUpdateMode = DataSourceUpdateMode.Never;
+                b.ControlUpdateMode = ControlUpdateMode.Never;
+            }
+            c.DataBindings.Clear();
+        }
+
+        /// <summary>
         /// Puts the form where the section's settings (posx, posy, sizex, sizey, state, as the
         /// forms' Move and Resize handlers store them) say, with x, y, w, h where a value is
         /// missing. medTilstand also restores the state: -1 minimised, 1 maximised, 0 normal.

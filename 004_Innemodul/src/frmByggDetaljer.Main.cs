@@ -631,10 +631,10 @@ namespace Innemodul
             // text box's own write comes back here, and must not remove the binding doing it.
             if (tlt != valgtTiltak || tlt == null)
             {
-                tiltak_SituasjonsBeskrivelseTextBox.DataBindings.Clear();
-                tiltak_txtDatoTiltak.DataBindings.Clear();
-                tiltak_txtOrigBeregning.DataBindings.Clear();
-                tiltak_txtPrognoseÅr.DataBindings.Clear();
+                CU.FjernBindinger(tiltak_SituasjonsBeskrivelseTextBox);
+                CU.FjernBindinger(tiltak_txtDatoTiltak);
+                CU.FjernBindinger(tiltak_txtOrigBeregning);
+                CU.FjernBindinger(tiltak_txtPrognoseÅr);
                 if (harTiltak)
                 {
                     tiltak_SituasjonsBeskrivelseTextBox.DataBindings.Add(new Binding("Text", tlt, "beskrivelse"));

@@ -109,7 +109,7 @@ namespace Innemodul
                         // The row index is used as the list index. If it is out of range, the
                         // catch below disables the text box.
                         Bygningselement myelem = ((Bygning)bygningBindingSource[0]).bygningselement[iRadNr];
-                        byggelement_beskrivelsetextbox.DataBindings.Clear();
+                        CU.FjernBindinger(byggelement_beskrivelsetextbox);
                         // The text box is bound to the element's beskrivelse, so typing there
                         // updates the model directly.
                         Binding bindelem = new Binding("Text", myelem, "beskrivelse");
@@ -119,7 +119,7 @@ namespace Innemodul
                     catch
                         {
                         // Klarte ikke å finne elementet
-                        byggelement_beskrivelsetextbox.DataBindings.Clear();
+                        CU.FjernBindinger(byggelement_beskrivelsetextbox);
                         byggelement_beskrivelsetextbox.Text = "";
                         byggelement_beskrivelsetextbox.Enabled = false;
                         }
@@ -127,7 +127,7 @@ namespace Innemodul
                 else
                     {
                     // Ingen radnummer er kjent, men det er ingen rader heller
-                    byggelement_beskrivelsetextbox.DataBindings.Clear();
+                    CU.FjernBindinger(byggelement_beskrivelsetextbox);
                     byggelement_beskrivelsetextbox.Text = "";
                     byggelement_beskrivelsetextbox.Enabled = false;
                     }

@@ -266,17 +266,17 @@ namespace Innemodul
                 if (grafikkComboBox.SelectedIndex >= 0 && grafikkComboBox.Items.Count > 0)
                 {
                     Binding b = new Binding("Text", (object)bygningen.bilder[grafikkComboBox.SelectedIndex], "beskrivelse");
-                    FjernBindinger(txtBeskrivelse);
+                    CU.FjernBindinger(txtBeskrivelse);
                     txtBeskrivelse.DataBindings.Add(b);
 
                     b = new Binding("SelectedValue", (object)bygningen.bilder[grafikkComboBox.SelectedIndex], "bildeKlasse");
-                    FjernBindinger(cmbKategori);
+                    CU.FjernBindinger(cmbKategori);
                     cmbKategori.DataBindings.Add(b);
 
                     b = new Binding("SelectedValue", (object)bygningen.bilder[grafikkComboBox.SelectedIndex], "bruksenhet");
                     // No unit chosen is "" in the picture; Mono would write DBNull and keep the focus
                     b.DataSourceNullValue = "";
-                    FjernBindinger(cmbBruksenhet);
+                    CU.FjernBindinger(cmbBruksenhet);
                     cmbBruksenhet.DataBindings.Add(b);
 
                     byte[] buf = bygningen.bilder[grafikkComboBox.SelectedIndex].getBildeData();
@@ -312,27 +312,12 @@ namespace Innemodul
                     // When nothing is selected, the picture and the bindings are removed. The text
                     // box is emptied so it does not show the last image's description.
                     grafikkPictureBox.Photo = null;
-                    FjernBindinger(cmbBruksenhet);
+                    CU.FjernBindinger(cmbBruksenhet);
                     cmbBruksenhet.DataSource = null;
-                    FjernBindinger(txtBeskrivelse);
+                    CU.FjernBindinger(txtBeskrivelse);
                     txtBeskrivelse.Text = "";
                 }
             }
-        }
-
-        /// <summary>
-        /// Mono's DataBindings.Clear leaves a removed binding hooked to the control, so it would go
-        /// on writing the control's value into the picture it was made for when the control is
-        /// left; it is turned off first.
-        /// </summary>
-        private static void FjernBindinger(Control c)
-        {
-            foreach (Binding b in c.DataBindings)
-            {
-                b.DataSourceUpdateMode = DataSourceUpdateMode.Never;
-                b.ControlUpdateMode = ControlUpdateMode.Never;
-            }
-            c.DataBindings.Clear();
         }
 
         private void EndretBilde(object sender, EventArgs e)

@@ -293,21 +293,21 @@ namespace Støybygg_3
 				{
 					// The old binding is removed first, so the text box is never bound to two
 					// elements. If binding fails, the text box is emptied and disabled.
-					byggelement_beskrivelsetextbox.DataBindings.Clear();
+					CommonUtils.CU.FjernBindinger(byggelement_beskrivelsetextbox);
 					Binding bnd = new Binding("Text", elem, "beskrivelse");
 					byggelement_beskrivelsetextbox.DataBindings.Add(bnd);
 					byggelement_beskrivelsetextbox.Enabled = true;
 				}
 				catch
 				{
-					byggelement_beskrivelsetextbox.DataBindings.Clear();
+					CommonUtils.CU.FjernBindinger(byggelement_beskrivelsetextbox);
 					byggelement_beskrivelsetextbox.Text = "";
 					byggelement_beskrivelsetextbox.Enabled = false;
 				}
 			}
 			else
 			{
-				byggelement_beskrivelsetextbox.DataBindings.Clear();
+				CommonUtils.CU.FjernBindinger(byggelement_beskrivelsetextbox);
 				byggelement_beskrivelsetextbox.Text = "";
 				byggelement_beskrivelsetextbox.Enabled = false;
 			}
