@@ -302,15 +302,16 @@ namespace Stoybygg.Tests
             Assert.Equal(InMod.konstruksjoner.Count, dgv.Rows.Count);
             // Each element keeps the description typed while it was shown; the box is left as a user does
             TextBox besk = Felt<TextBox>(k, "byggelement_beskrivelsetextbox");
-            foreach (string tekst in new[] { "Besk A", "Besk B" })
+            string[] tekster = { "Besk A", "Besk B" };
+            for (int i = 0; i < tekster.Length; i++)
             {
-                dgv.CurrentCell = dgv.Rows[tekst == "Besk A" ? 0 : 1].Cells["konstruksjonsID"];
+                dgv.CurrentCell = dgv.Rows[i].Cells["konstruksjonsID"];
                 Assert.True(besk.Focus());
-                besk.Text = tekst;
+                besk.Text = tekster[i];
                 Assert.True(dgv.Focus());
             }
             dgv.CurrentCell = dgv.Rows[0].Cells["konstruksjonsID"];
-            Assert.Equal(new[] { "Besk A", "Besk B" }, dgv.Rows.Cast<DataGridViewRow>().Take(2).Select(r => ((Bygningselement)r.DataBoundItem).beskrivelse).ToArray());
+            Assert.Equal(tekster, dgv.Rows.Cast<DataGridViewRow>().Take(2).Select(r => ((Bygningselement)r.DataBoundItem).beskrivelse).ToArray());
             Assert.Equal("Besk A", besk.Text);
             Felt<ToolStripButton>(k, "bindingNavigatorAddNewItem").PerformClick();
             Bygningselement ny = InMod.konstruksjoner.Last();
