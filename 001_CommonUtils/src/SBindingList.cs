@@ -89,7 +89,7 @@ namespace CommonUtils
                     object rhsValue = (rhs == null) ? null : sortProperty.GetValue(rhs);
                     int comparison;
                     if (lhsValue == null)
-                        comparison = -1;
+                        comparison = (rhsValue == null) ? 0 : -1;
                     else if (rhsValue == null)
                         comparison = 1;
                     else
