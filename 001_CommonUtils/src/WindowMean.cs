@@ -55,6 +55,7 @@ namespace CommonUtils
                 // The cached result is reused until the next Add.
                 if (this.Quick) return this.Res;
                 double S = 0;
+                double W = 0;
                 int i = 0;
                 // Weights align to the newest end. With size 5 and 3 values queued, the oldest
                 // uses Wghts[2] and the newest uses Wghts[4].
@@ -63,13 +64,14 @@ namespace CommonUtils
                 foreach (double item in this.Q)
                 {
                     S += item * this.Wghts[offset + i];
+                    W += this.Wghts[offset + i];
                     i++;
                 }
                 this.Quick = true;
                 if (i == 0) return this.Res = 0;
-                // Divides by the item count, not SumWght. With the default weights of 1, the
+                // Divides by the sum of the weights used, not SumWght. With the default weights of 1, the
                 // values 2, 4 and 6 give 4.
-                return this.Res = S / i;
+                return this.Res = S / W;
             }
         }
     }
