@@ -472,6 +472,9 @@ namespace Støybygg_3 {
                         elem_skissebox.Format = System.Drawing.Imaging.ImageFormat.Tiff;
                         break;
                 }
+
+                stream.Position = 0;
+                elem_skissebox.Photo = new Bitmap(stream);
             }
             else
                 elem_skissebox.Photo = null;
