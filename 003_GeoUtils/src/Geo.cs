@@ -2098,9 +2098,10 @@ namespace GeoUtils
 
                 // Create table columns based on the DBFFieldDescriptors previously read
                 string value;
-                // Each 'N' column becomes double if the first record's text holds a '.', and int
-                // otherwise. A later record with decimals in a column typed int from the first
-                // record makes int.Parse throw, and the whole read then returns null.
+                // Each 'N' column becomes double if the descriptor gives decimals or the first
+                // record's text holds a '.', and int otherwise. A later record with decimals in a
+                // column typed int from the first record makes int.Parse throw, and the whole read
+                // then returns null.
                 foreach (DBFFieldDescriptor field in Descriptors)
                 {
                     // Only the first record is used to pick column types. Any value read here is
@@ -2111,7 +2112,7 @@ namespace GeoUtils
                     switch (field.fieldType)
                     {
                         case 'N': // Number stored as ascii
-                            if (value.IndexOf(".") > -1)
+                            if (field.count > 0 || value.IndexOf(".") > -1)
                                 column = new DataColumn(field.fieldName, typeof(double));
                             else
                                 column = new DataColumn(field.fieldName, typeof(int));
@@ -2131,9 +2132,11 @@ namespace GeoUtils
                         case 'O':
                             column = new DataColumn(field.fieldName, typeof(double));
                             break;
+                        case 'I':
+                            column = new DataColumn(field.fieldName, typeof(int));
+                            break;
                         default:
-                            // Type 'I' has no case here, so a file with an 'I' column fails at
-                            // this point, even though the row loop below knows how to read one.
+                            // Any other type code makes the file fail at this point.
                             throw new Exception("Unknown field type '" + field.fieldType + "'");
                     }
                     table.Columns.Add(column);
@@ -2182,7 +2185,7 @@ namespace GeoUtils
                                 }
                                 break;
                             case 'C':
-                                string val = Encoding.ASCII.GetString(recordReader.ReadBytes(field.fieldLen)).Replace("\0", string.Empty).Trim();
+                                string val = Encoding.Default.GetString(recordReader.ReadBytes(field.fieldLen)).Replace("\0", string.Empty).Trim();
                                 row[columnNumber] = val;
                                 break;
                             case 'D':
@@ -2432,11 +2435,12 @@ namespace GeoUtils
                                 w.Write((string.Format(format[i], v[i]).ToCharArray()));
                                 break;
                             case 'C':
-                                // Text is space-padded to the field width. A longer string is not
-                                // cut, so it would overrun into the next field. Encoding.Default
+                                // Text is space-padded to the field width. The bytes are then
+                                // cut to exactly the field width. Encoding.Default
                                 // turns it into bytes using the system ANSI code page.
                                 string val = ((string)(v[i])).PadRight(descriptor.fieldLen);
                                 byte[] strBytes = System.Text.Encoding.Default.GetBytes(val);
+                                Array.Resize(ref strBytes, descriptor.fieldLen);
                                 w.Write(strBytes);
                                 break;
                             case 'D':
@@ -2616,11 +2620,13 @@ namespace GeoUtils
                         pnts[i] = new double[2];
                         pnts[i][0] = br.ReadDouble();
                         pnts[i][1] = br.ReadDouble();
+                        fs.Seek(16L * (nv[i] - 1), SeekOrigin.Current);
                         if (HasZ)
                         {
                             double zmin = br.ReadDouble();
                             double zmax = br.ReadDouble();
                             hgtp[i] = (float)br.ReadDouble();
+                            fs.Seek(8L * (nv[i] - 1), SeekOrigin.Current);
                         }
                         if (HasM)
                         {
