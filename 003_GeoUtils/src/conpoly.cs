@@ -334,7 +334,14 @@ namespace GeoUtils {
                 }
                 lastpoint = edges[i].p2;
             }
-            // The final ring is never checked for closure.
+            // The final ring is checked for closure the same way.
+            if (lastpoint != firstpoint) {
+                if (!RemoveBadParts) { return false; }
+                RemovedParts = true;
+                for (int j = firstpointi; j < edges.Count; j++) {
+                    edges[j] = null;
+                }
+            }
             if (RemovedParts) {
                 for (int i = edges.Count - 1; i >= 0; --i) {
                     if (edges[i] == null) edges.RemoveAt(i);
