@@ -208,11 +208,11 @@ namespace Innemodul
             get => Bruksenhet; 
             set 
             {
-                // Unlike beskrivelse, null is stored as it is here. Save reads Bruksenhet.Length,
-                // so a null value makes Save throw.
+                // Like beskrivelse, a null value is stored as the empty string, so Save can always
+                // take Bruksenhet.Length.
                 if(Bruksenhet != value )
                 {
-                    Bruksenhet = value;
+                    Bruksenhet = value ?? "";
                     NotifyPropertyChanged("bruksenhet");
                 }
             }
