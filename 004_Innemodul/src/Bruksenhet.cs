@@ -184,7 +184,7 @@ namespace Innemodul
                 {
                     // Null is stored as "" so that Save, Validate and the Trim calls in Merge can
                     // use the string without null checks. The other string setters follow the same
-                    // rule. bruksenhetsnummer does not.
+                    // rule.
                     if (value == null)
                         Beskrivelse = "";
                     else
@@ -202,11 +202,14 @@ namespace Innemodul
             get { return Bruksenhetsnummer; }
             set
             {
-                // Unlike the other string properties, null is stored as given here. Validate, Save
+                // Like the other string properties, null is stored as "". Validate, Save
                 // and Merge call members on this field and expect it to be non-null.
                 if (Bruksenhetsnummer != value)
                 {
-                    Bruksenhetsnummer = value;
+                    if (value == null)
+                        Bruksenhetsnummer = "";
+                    else
+                        Bruksenhetsnummer = value;
                     NotifyPropertyChanged("bruksenhetsnummer");
                 }
             }
