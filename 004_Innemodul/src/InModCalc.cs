@@ -279,9 +279,9 @@ namespace Innemodul
 
                                 ngtScale = a86_n[j] * 0.1;
 
-                                // Classes with no night traffic add nothing to the spectra or the
-                                // maximum-level distribution for this segment.
-                                if (ngtScale <= 0.0) continue; // Ingen bidrag fra denne mengdeklassen
+                                // Classes with no traffic in any period add nothing to the spectra
+                                // or the maximum-level distribution for this segment.
+                                if (ngtScale <= 0.0 && a86_d[j] <= 0.0 && a86_e[j] <= 0.0) continue; // Ingen bidrag fra denne mengdeklassen
 
                                 vehClass = (j == 0) ? 0 : 1; // Lett kjøretøy eller tungt kjøretøy
 
@@ -368,6 +368,7 @@ namespace Innemodul
                         else
                             Laeq = -999.0;
                         usit.utestøy.FinnLeggtilStøynivå(pt4, true, Laeq);
+                        Array.Clear(akkLevels, 0, akkLevels.Length);
 
                         // Adds every road's distribution into akkLevels at its starting bin. A
                         // negative start skips the first bins of the distribution, and the range
