@@ -1126,9 +1126,10 @@ namespace Innemodul
             }
 
             // MinUte starts at the lowest double and only rises, so it tracks the highest LEQ seen
-            // across all units, not a minimum. The facade attenuation is updated only when a new
-            // highest value is found.
+            // for each source across all units, not a minimum. The facade attenuation is updated
+            // only when a new highest value is found.
             MinUte = double.MinValue;
+            double[] MaxUteK = Enumerable.Repeat(double.MinValue, SammendragK_.Count).ToArray();
 
             //Sammendrag innendørs, økt prolongert søvnproblem og søvnproblemindikatoren
             foreach (Bruksenhet bseh in bygning.bruksenheter)
@@ -1149,6 +1150,7 @@ namespace Innemodul
                 {
                     SammendragK s = SammendragK_[i];
                     Kilde knav = s.kilde;
+                    MinUte = MaxUteK[i];
                     switch (knav.navn.ToUpper())
                     {
                         case "JERNBANE":
@@ -1361,6 +1363,7 @@ namespace Innemodul
                             }
                         } //end romsituasjoner-loop
                     } //end rom-loop
+                    MaxUteK[i] = MinUte;
                     // PSP per source: 2 % per dB above 20, times persons. For example, MaxLeq 35,
                     // 2 persons and Antall 1 gives 2*15/100*2 = 0.6.
                     s.PSP += 2 * (MaxLeq - 20) / 100 * bseh.antallPersoner * Antall;
