@@ -163,6 +163,15 @@ namespace Innemodul
                     }
                     return -1;
                 default:
+                    switch (bS)
+                    {
+                        case "BASIS":
+                        case "TILTAK 1":
+                        case "TILTAK 2":
+                        case "EU 2012":
+                        case "EU 2017":
+                        case "EU 2022": return 1;
+                    }
                     return aS.CompareTo(bS);
             }
             // Reached only when this is BASIS and b is not, so BASIS sorts before everything.
