@@ -216,9 +216,9 @@ namespace Innemodul
 				{
 					this.Beskrivelse = other.Beskrivelse;
 					this.Spektertype = other.Spektertype;
-					// After this, both objects hold the same array reference, so a later in-place
-					// write to one spectrum's bands shows in the other.
-					this.Spekterverdier = other.Spekterverdier;
+					// The bands are copied, so a later in-place write to one spectrum's bands does
+					// not show in the other.
+					this.Spekterverdier = (double[])other.Spekterverdier.Clone();
 				}
 			}
 			else
