@@ -142,7 +142,7 @@ namespace Innemodul
 
             if ((IsTunnel))
             {
-                len = len + 27 * 4;
+                len = len + Math.Max(27, nfreq) * 4;
             }
             res = new byte[len];
             CU.PutBytesString(res, ref ret, SegmentID);
@@ -221,7 +221,7 @@ namespace Innemodul
 
             if ((IsTunnel))
             {
-                // Tunnel factors take nfreq floats, while the length above reserves 27.
+                // Tunnel factors take nfreq floats; the length above reserves at least 27.
                 for (int n = 0; n < nfreq; n++)
 
                 {
