@@ -318,7 +318,7 @@ public partial class clsDatabase
             else if (filter == "NULL")   // mye lettere å ikke finne noe med et ugylding filter
                 filter = (-999999999).ToString();
 
-            ok = GetAllTables(DBref, Tabeller, dsDB, adap, HentFelterliste, bredde, AlleHovedId, filter, !fortset, tempTabnavn, true, MetodeNavn, "Fyller tabeller", Signal,ref Avbryt);
+            ok = ok && GetAllTables(DBref, Tabeller, dsDB, adap, HentFelterliste, bredde, AlleHovedId, filter, !fortset, tempTabnavn, true, MetodeNavn, "Fyller tabeller", Signal,ref Avbryt);
 
             #endregion
 
