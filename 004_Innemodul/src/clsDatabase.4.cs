@@ -47,7 +47,7 @@ namespace Innemodul
 				throw new InvalidOperationException("Oppkobling feilet");
 
 			adapter = data.GetAdapter();
-			ok = GetAllTables(data, tables, set, adapter, aRegFields, mode, allparentIDs, filter, false, null, true, What, "Fyller tabeller", Signal, ref forcestop);
+			ok = ok && GetAllTables(data, tables, set, adapter, aRegFields, mode, allparentIDs, filter, false, null, true, What, "Fyller tabeller", Signal, ref forcestop);
 			ok = ok && UpdateObjects(liste, tables, minKonfig, mode, allparentIDs, true, What, "Fyller objekter", minDeltypeNr, minNivåNr, Signal, ref forcestop);
 			ok = ok && clsImport.CalcBygninger(liste, What, mode, true, Signal);
 			lock (clsInMod.SignalLock)
@@ -182,7 +182,7 @@ namespace Innemodul
 				throw new InvalidOperationException("Oppkobling feilet");
 
 			adapter = data.GetAdapter();
-			ok = GetAllTables(data, tables, set, adapter, aRegFields, mode, allparentIDs, filter, false, null, true, What, "Fyller tabeller", Signal, ref forcestop);
+			ok = ok && GetAllTables(data, tables, set, adapter, aRegFields, mode, allparentIDs, filter, false, null, true, What, "Fyller tabeller", Signal, ref forcestop);
 			ok = ok && UpdateObjects(liste, tables, minKonfig, mode, allparentIDs, true, What, "Fyller objekter", minDeltypeNr, minNivåNr, Signal, ref forcestop);
 			// Linking must run before CalcBygninger so that the recalculation sees the new facade
 			// points.
