@@ -415,9 +415,9 @@ namespace Innemodul
                 return cstring;
 
             string DecryptedPWD = SVV.NorStoy.EncryptionLib.Decrypt(match.Groups[3].Value);
-            // The decrypted password is placed into the replacement pattern, so any $ characters
-            // in it are read as substitution references by Regex.Replace.
-            cstring = re.Replace(cstring, @"$1$2" + DecryptedPWD + @"$4$5");
+            // The decrypted password is placed into the replacement pattern with its $ characters
+            // doubled and the group references braced, so Regex.Replace inserts it literally.
+            cstring = re.Replace(cstring, @"${1}${2}" + DecryptedPWD.Replace("$", "$$") + @"${4}${5}");
 
             return cstring;
         }
