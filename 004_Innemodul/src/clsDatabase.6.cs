@@ -364,7 +364,7 @@ namespace Innemodul
                             if (ii < 0) { throw new Exception("Kolonne '" + colName + "' ble ikke funnet"); }
                             foreach (DataRow r in tables[i].Rows)
                             {
-                                if (r[colName] != DBNull.Value)
+                                if (r.RowState != DataRowState.Deleted && r[colName] != DBNull.Value)
                                 {
                                     // This cast requires the column to hold byte arrays. Any other
                                     // non-null type throws and ends the update.
