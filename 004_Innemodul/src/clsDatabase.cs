@@ -442,7 +442,7 @@ namespace Innemodul
                     }
 
                     result = result && clsImport.FlettKalkErstatt(ref arbeid, ref tmpBygninger, ref result1, flettesituasjoner, IsBatch, fletting, 
-                                                                  bredde, clsInMod.UseReducedSpectrum, "fra database", "i minnet", InModSignal, oprasjon);
+                                                                  bredde, UseRedSpec, "fra database", "i minnet", InModSignal, oprasjon);
 
                     if (result)
                     {
@@ -676,7 +676,7 @@ namespace Innemodul
                     Hash2Int(tverdi, "JUSTERINGSPARAMETRE", out int juslistid);
                     Hash2Int(tverdi, "KILDEUTVALGSPARAMETRE", out int utvlistid);
 
-                    result = kilde.kildeparametre.LoadParamlistFromDB(conn, parlistid, Signal.ErrorQueue);
+                    result = result && kilde.kildeparametre.LoadParamlistFromDB(conn, parlistid, Signal.ErrorQueue);
                     result = result && kilde.kildeutvalgsparametre.LoadParamlistFromDB(conn, utvlistid, Signal.ErrorQueue);
 
                     //Vi kutter henting av kildejusteringer i konfigurasjon da disse hentes senere i prosessen. Problemet med konfigurasjon er at denne fungerer uavhengig av kilder.
