@@ -219,6 +219,7 @@ namespace Innemodul
           binS.Write(filKonfig.Length);
           if (filKonfig.Length > 0) binS.Write(filKonfig);
 
+          long antPos = filS.Position;
           binS.Write(ant);
           // A progress message is queued each time idx is a multiple of tel.
           var tel = CU.CalcNDiff(ant, 5, 20);
@@ -226,11 +227,12 @@ namespace Innemodul
           {
             lock (clsInMod.SignalLock)
             {
-              // A hard stop ends the loop, but the count written above stays unchanged, so a
-              // stopped file declares more buildings than it holds.
+              // A hard stop ends the loop, and the count written above is then set to the
+              // number of buildings written, so a stopped file can still be read.
               if (Signal.StoppIO.stoppSignal == enuStoppSignal.Hard)
               {
                 stoppet = true;
+                res = false;
                 break;
               }
             }
@@ -247,6 +249,11 @@ namespace Innemodul
             // Each building is written as its length then its bytes; the length is written even
             // when it is zero, which the readers rely on to stay aligned.
             if (bytesB > 0) binS.Write(bytesK);
+          }
+          if (stoppet)
+          {
+            binS.Seek((int)antPos, SeekOrigin.Begin);
+            binS.Write(idx);
           }
         }
         binS.Flush();
