@@ -429,10 +429,10 @@ namespace Innemodul
                         Fletting.GetData(ref Method, ref BestFP);
                     }
                 }
-                // Dictionary.Add throws if two counted pairs reduce to the same key after "*AUTO"
-                // and "NULL" are stripped.
-                UseMethodABZ.Add(Key, Method);
-                FindClosestFP.Add(Key, BestFP);
+                // Counted pairs that reduce to the same key after "*AUTO" and "NULL" are
+                // stripped share one entry, and the last choice is kept.
+                UseMethodABZ[Key] = Method;
+                FindClosestFP[Key] = BestFP;
             }
             return success;
         }
