@@ -240,7 +240,8 @@ namespace Innemodul
                     // several flats into one unit applies only in the count-based branch.
                     br.representererAnt = 0;
                     br.representerer = false;
-                    if (br.brukskategori == enBrukskategori.Ukjent || OppdaterAreal2 || OppdaterSjekkListe)
+                    bool VarUkjent = br.brukskategori == enBrukskategori.Ukjent;
+                    if (VarUkjent || OppdaterAreal2 || OppdaterSjekkListe)
                     { 
                         if (BrEType.ContainsKey(ByggNr) && BrEType[ByggNr].ContainsKey(element.Key))
                         {
@@ -261,7 +262,7 @@ namespace Innemodul
                             }
                         }
                     }
-                    if (br.brukskategori == enBrukskategori.Bolig && (OppdaterSjekkListe || OppdaterAreal2)) br.antallPersoner = beboereIBygg;
+                    if (br.brukskategori == enBrukskategori.Bolig && (OppdaterSjekkListe || OppdaterAreal2 || VarUkjent)) br.antallPersoner = beboereIBygg;
                     if (InkluderEierInfo)
                     {
                         if (BrENavn.ContainsKey(ByggNr) &&
