@@ -257,7 +257,7 @@ public partial class clsImport
                             try
                             {
                                 // Image.FromFile keeps the file open as long as the Image object
-                                // lives, and im is never disposed here.
+                                // lives, so im is disposed in the finally below.
                                 im = Image.FromFile(st);
                                 string s2 = st.Substring(st.LastIndexOf('.') + 1).Trim().ToUpper();
                                 MemoryStream ms = new();
@@ -305,6 +305,10 @@ public partial class clsImport
                             catch
                             {
                                 b = null;
+                            }
+                            finally
+                            {
+                                im?.Dispose();
                             }
                             if (b != null)
                             {
@@ -496,9 +500,8 @@ public partial class clsImport
                 s = "Skrive til fil";
                 bw.Write(1);
                 bw.Write(0);
-                // The count is written before the loop. On cancel the file keeps the full count
-                // but fewer records, so reading it back fails with end-of-stream and returns an
-                // empty list.
+                // The count is written before the loop. On cancel it is rewritten with the number
+                // of records actually written, so the file can still be read back.
                 bw.Write(Konstruksjoner.Count);
                 for (i = 0; i < count; i++)
                 {
@@ -519,6 +522,11 @@ public partial class clsImport
                     {
                         bw.Write(b);
                     }
+                }
+                if (cancelled)
+                {
+                    bw.Seek(8, System.IO.SeekOrigin.Begin);
+                    bw.Write(i);
                 }
             }
             bw.Flush();
