@@ -668,7 +668,7 @@ namespace Innemodul
             sit = new Situasjon(4, "EU 2017", "Situasjon for EU-kartlegging 2017");
             sit.ikkeInnestoy = true;
             konfig.situasjoner.Add(sit);
-            sit = new Situasjon(3, "EU 2022", "Situasjon for EU-kartlegging 2022");
+            sit = new Situasjon(5, "EU 2022", "Situasjon for EU-kartlegging 2022");
             sit.ikkeInnestoy = true;
             konfig.situasjoner.Add(sit);
             kld = new Kilde(0, "Veg", "");
@@ -1430,6 +1430,8 @@ namespace Innemodul
                 // and it is closed after the loop with the final count.
                 if (OK && SkrivFil)
                     OK = clsImport.BygningerTilFilÅpne(FilSkrivNavn, Signal.InModKonfig.konfig, Signal.ErrorQueue, out FilStrøm, out Skriver, out FilStart);
+                if (OK && SkrivFil)
+                    FilPosFør = FilStrøm.Position;
 
                 // Behandle bygningene i grupper
                 BatchNr = 0;
@@ -1988,7 +1990,8 @@ namespace Innemodul
                         OK = false;
                         break;
                     }
-                    // FilPosFør and AntallSkrevetFør are only updated after a batch has fully
+                    // FilPosFør is first set when the output file is opened. After that, FilPosFør
+                    // and AntallSkrevetFør are only updated after a batch has fully
                     // succeeded. This keeps them as the rollback point used when a later batch
                     // fails during the file write.
                     if (SkrivFil)
