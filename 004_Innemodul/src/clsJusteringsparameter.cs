@@ -92,6 +92,7 @@ namespace Innemodul
                 // Every numeric input is stored as Double, so the verdi setter can cast Verdi to
                 // Double and compare without checking which numeric type was passed in.
                 Verdi = Convert.ToDouble(vrd);
+                VerdiType = typeof(Double);
             }
             else
             {
@@ -118,6 +119,7 @@ namespace Innemodul
              VerdiType == typeof(Int16) || VerdiType == typeof(Int64))
             {
                 Verdi = Convert.ToDouble(vrd);
+                VerdiType = typeof(Double);
             }
             else
             {
