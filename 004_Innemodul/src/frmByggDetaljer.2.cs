@@ -314,10 +314,9 @@ namespace Innemodul
                     return;
                 oldElem = currBelem;
             }
-            // The database always receives a CopyNew copy. When the ID is taken, the copy is made
-            // from the database element with that ID, not from the edited element, and only its ID
-            // is replaced.
-            Bygningselement dbElem = (Bygningselement)oldElem.CopyNew();
+            // The database always receives a CopyNew copy of the edited element. When the ID is
+            // taken, only the copy's ID is replaced.
+            Bygningselement dbElem = (Bygningselement)currBelem.CopyNew();
             if (endreID)
             {
                 dbElem.konstruksjonsId = oldID;
