@@ -900,7 +900,7 @@ namespace Innemodul
 			// 
 			// sammendragLmaxInne
 			// 
-			this.sammendragLmaxInne.DataPropertyName = "maxLmaxUte";
+			this.sammendragLmaxInne.DataPropertyName = "maxLmaxInne";
 			dataGridViewCellStyle20.Format = "N1";
 			dataGridViewCellStyle20.NullValue = null;
 			this.sammendragLmaxInne.DefaultCellStyle = dataGridViewCellStyle20;
