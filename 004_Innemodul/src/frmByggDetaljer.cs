@@ -340,6 +340,7 @@ namespace Innemodul
                     byte[] bildedata = slBygningselement[iRadNr].skisse.getBildeData();
                     MemoryStream ms = new MemoryStream(bildedata, 0, bildedata.Length);
                     ms.Write(bildedata, 0, bildedata.Length);
+                    ms.Position = 0;
                     switch (slBygningselement[iRadNr].skisse.bildeType)
                         {
                         case enBildeType.JPEG:
@@ -376,7 +377,7 @@ namespace Innemodul
                         sw.BaseStream.Write(bildedata, 0, bildedata.Length);
                         sw.BaseStream.Flush();
                         sw.BaseStream.Close();
-                        elem_skissebox.Photo = System.Drawing.Image.FromFile(reportPath, true);
+                        elem_skissebox.Photo = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(reportPath)), true);
                         CU.DeleteAnyFile(reportPath, new ConcurrentQueue<typError>(), "");
                         return;
                         }
@@ -439,13 +440,13 @@ namespace Innemodul
             if (!(sender is DataGridView mydgv)) return;
 
             // Copy (Gi to valgte kolonner (ikke headere) i DataGridView kopiert i utklippstavlen)
-            if ((e.Control && e.KeyCode == Keys.Delete) || (e.Shift && e.KeyCode == Keys.Delete) || (e.Control && e.KeyCode == Keys.C))
+            if ((e.Control && e.KeyCode == Keys.Delete) || (e.Shift && e.KeyCode == Keys.Delete) || (e.Control && e.KeyCode == Keys.C) || (e.Control && !e.Shift && e.KeyCode == Keys.Insert))
                 {
                 CU.CopyDGV2Clipboard(mydgv);
                 }
 
             // Paste (Gi to valgte kolonner (ikke headere) i DataGridView innhold hentet fra utklippstavlen)
-            if ((e.Control && e.KeyCode == Keys.Insert) || (e.Shift && e.KeyCode == Keys.Insert) || (e.Control && e.KeyCode == Keys.V))
+            if ((e.Shift && e.KeyCode == Keys.Insert) || (e.Control && e.KeyCode == Keys.V))
                 {
                 // The paste target is picked by control Name, so renaming a grid in the designer
                 // stops paste for it.
