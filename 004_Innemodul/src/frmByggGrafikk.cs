@@ -282,6 +282,7 @@ namespace Innemodul
                     byte[] buf = bygningen.bilder[grafikkComboBox.SelectedIndex].getBildeData();
                     MemoryStream ms = new MemoryStream(buf, 0, buf.Length);
                     ms.Write(buf, 0, buf.Length);
+                    ms.Position = 0;
                     // Types not listed in the switch leave Format as it was for the previously
                     // shown image.
                     switch (bygningen.bilder[grafikkComboBox.SelectedIndex].bildeType)
