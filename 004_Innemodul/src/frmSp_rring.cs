@@ -740,11 +740,11 @@ namespace Innemodul
                 cmbAttributt.Items.Add("maxLeqInneFull");
                 cmbAttributt.Items.Add("maxLnightInneFull");
                 cmbAttributt.Items.Add("maxNA45InneFull");
-                cmbAttributt.Items.Add("mabLmaxInneFull");
+                cmbAttributt.Items.Add("maxLmaxInneFull");
                 cmbAttributt.Items.Add("maxLeqInneRed");
                 cmbAttributt.Items.Add("maxLnightInneRed");
                 cmbAttributt.Items.Add("maxNA45InneRed");
-                cmbAttributt.Items.Add("mabLmaxInneRed");
+                cmbAttributt.Items.Add("maxLmaxInneRed");
                 cmbAttributt.Items.Add("PSP");
                 cmbAttributt.Items.Add("SPI");
                 cmbAttributt.Items.Add("SumKostnader");
@@ -764,7 +764,7 @@ namespace Innemodul
                 cmbAttributt.Items.Add("maxLeqInneFull");
                 cmbAttributt.Items.Add("maxLnightInneFull");
                 cmbAttributt.Items.Add("maxNA45InneFull");
-                cmbAttributt.Items.Add("mabLmaxInneFull");
+                cmbAttributt.Items.Add("maxLmaxInneFull");
                 cmbAttributt.Items.Add("maxLeqInneRed");
                 cmbAttributt.Items.Add("maxLnightInneRed");
                 cmbAttributt.Items.Add("maxNA45InneRed");
@@ -832,11 +832,11 @@ namespace Innemodul
                     case "maxLeqInneFull":
                     case "maxLnightInneFull":
                     case "maxNA45InneFull":
-                    case "mabLmaxInneFull":
+                    case "maxLmaxInneFull":
                     case "maxLeqInneRed":
                     case "maxLnightInneRed":
                     case "maxNA45InneRed":
-                    case "mabLmaxInneRed":
+                    case "maxLmaxInneRed":
                     case "PSP":
                     case "SPI":
                     case "SumKostnader":
@@ -862,7 +862,7 @@ namespace Innemodul
                     case "maxLeqInneFull":
                     case "maxLnightInneFull":
                     case "maxNA45InneFull":
-                    case "mabLmaxInneFull":
+                    case "maxLmaxInneFull":
                     case "maxLeqInneRed":
                     case "maxLnightInneRed":
                     case "maxNA45InneRed":
@@ -915,7 +915,11 @@ namespace Innemodul
             if ((attributt == "DatoForBygning") | (attributt == "EndretDen") | 
                 (attributt == "OrigBeregningsdato") | (attributt == "JustBeregningsdato") | (attributt == "Tiltakdato"))
             {
-                thisTime = DateTime.Parse(txt);
+                if (!(DateTime.TryParse(txt, out thisTime)))
+                {
+                    MessageBox.Show("Verdi har ugyldig datoformat", "Feil", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
                 txt = "'" + thisTime.ToISODateString("_", true) + "'";
             }
             else if ((attributt == "Adresse") | (attributt == "Beskrivelse") | (attributt == "Kommentarer") | 
