@@ -438,6 +438,7 @@ namespace Innemodul
         /// </summary>
         private void radDefault_CheckedChanged(object sender, EventArgs e)
         {
+            if (!radDefault.Checked && !radAlternative.Checked) { return; }
             this.Text = vinduDef;
             lblInfo.Text = overskrDef;
             defIsSelected = radDefault.Checked;
