@@ -45,6 +45,7 @@ namespace Innemodul
 			{
 				this.Verdi = vrd;
 			}
+			this.VerdiType = this.Verdi.GetType();
 			// Changes inside the parameter type are passed on as a "type" change on this object.
 			this.Type_.PropertyChanged += this.Type__PropertyChanged;
 		}
@@ -68,6 +69,7 @@ namespace Innemodul
 			{
 				this.Verdi = vrd;
 			}
+			this.VerdiType = this.Verdi.GetType();
 			this.Type_ = typ;
 			this.Type_.PropertyChanged += this.Type__PropertyChanged;
 		}
