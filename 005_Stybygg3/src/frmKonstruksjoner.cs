@@ -527,6 +527,7 @@ namespace Støybygg_3
 				byte[] imgBuffer = elem.skisse.getBildeData();
 				MemoryStream theMemStream = new MemoryStream (imgBuffer, 0, imgBuffer.Length);
 				theMemStream.Write(imgBuffer, 0, imgBuffer.Length);
+				theMemStream.Position = 0;
 				
 				switch (elem.skisse.bildeType) {
 					case enBildeType.JPG:
@@ -545,6 +546,7 @@ namespace Støybygg_3
 						elem_skissebox.Format = ImageFormat.Tiff;
 						break;
 				}
+				elem_skissebox.Photo = Image.FromStream(theMemStream);
 			} else {
 				elem_skissebox.Photo = null;
 			}
