@@ -576,7 +576,7 @@ namespace Støybygg_3 {
             DataGridView dgv = sender as DataGridView;
             if (dgv == null) return;
 
-            if ((e.Control && e.KeyCode == Keys.Insert) || (e.Shift && e.KeyCode == Keys.Insert) || (e.Control && e.KeyCode == Keys.V)) {
+            if ((e.Shift && e.KeyCode == Keys.Insert) || (e.Control && e.KeyCode == Keys.V)) {
                 // Lim inn fra Clipboard
                 if (dgv.Name == "elem_dgv") {
                     PasteClipboard2DGV(dgv);

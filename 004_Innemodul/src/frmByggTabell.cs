@@ -660,10 +660,10 @@ namespace Innemodul
 			if (dgv == null)
 				return;
 
-			// Ctrl/Shift+Delete and Ctrl+C all copy. Ctrl/Shift+Insert and Ctrl+V paste.
-			if ((e.Control && e.KeyCode == Keys.Delete) || (e.Shift && e.KeyCode == Keys.Delete) || (e.Control && e.KeyCode == Keys.C))
+			// Ctrl/Shift+Delete, Ctrl+C and Ctrl+Insert copy. Shift+Insert and Ctrl+V paste.
+			if ((e.Control && e.KeyCode == Keys.Delete) || (e.Shift && e.KeyCode == Keys.Delete) || (e.Control && e.KeyCode == Keys.C) || (e.Control && !e.Shift && e.KeyCode == Keys.Insert))
 				CU.CopyDGV2Clipboard(dgv);
-			if ((e.Control && e.KeyCode == Keys.Insert) || (e.Shift && e.KeyCode == Keys.Insert) || (e.Control && e.KeyCode == Keys.V))
+			if ((e.Shift && e.KeyCode == Keys.Insert) || (e.Control && e.KeyCode == Keys.V))
 				PasteClipboard2DGV(dgv);
 		}
 		/// <summary>

@@ -648,7 +648,7 @@ namespace Støybygg_3
 			if (dgv == null)
 				return;
 			
-			if ((e.Control && e.KeyCode == Keys.Insert) || (e.Shift && e.KeyCode == Keys.Insert)
+			if ((e.Shift && e.KeyCode == Keys.Insert)
 			    || (e.Control && e.KeyCode == Keys.V)) {
 				if (dgv.Name == "elem_dgv") {
 					PasteClipboard2DGV(dgv);
