@@ -45,12 +45,12 @@ namespace Stoybygg.Tests
 
         /// <summary>Older basis (UtvGrunnlagBlob, which has no Save): written field by field in the
         /// order UtvGrunnlagBlob.Load reads it. One segment "S1", 50 km/h, 60 dB at 1 kHz.</summary>
-        static byte[] Grunnlag(int versjon)
+        static byte[] Grunnlag(int versjon, float natt = 100)
         {
             var g = new UtvGrunnlagBlob(1, 3, 2, 27, 1, 1);
             var s = g.Segmentdata[0];
             s.SegmentID = "S1"; s.Parameter1[0] = "50"; s.Parameter2[0] = "Ab";
-            s.MengdeDag[0] = 750; s.MengdeKveld[0] = 150; s.MengdeNatt[0] = 100;
+            s.MengdeDag[0] = 750; s.MengdeKveld[0] = 150; s.MengdeNatt[0] = natt;
             byte[] buf = new byte[4000];
             int i = 0;
             CU.PutBytesInt(buf, ref i, versjon);
@@ -175,6 +175,52 @@ namespace Stoybygg.Tests
                 double lmax = Nivå(fp.GetUtSit(Basis).utestøy, "Lmax,night");
                 Assert.InRange(lmax - (60 + 1.2816 * 5.5 * Math.Exp(-0.7 * tabell / 50)), -0.1, 0.1);
             }
+        }
+
+        [Fact]
+        public void OlderBasisCountsDayAndEveningWithoutNightAndEachSituationOnItsOwn()
+        {
+            // No night traffic: the day and evening traffic still give the 60 dB.
+            var b = Bygg(Grunnlag(2, natt: 0), out var fp, out _);
+            b.DoCalc(clsInMod.UseReducedSpectrum);
+            Assert.Equal(60, Nivå(fp.GetUtSit(Basis).utestøy, "Leq"), 2);
+
+            // Two outdoor situations on the same basis get the same maximum level.
+            b = Bygg(Grunnlag(2, natt: 1000), out fp, out _);
+            b._isUpdating = true;
+            fp.utesituasjoner.Add(new Utesituasjon(fp, G(), Konfig.situasjoner[1]));
+            b._isUpdating = false;
+            b.DoCalc(clsInMod.UseReducedSpectrum);
+            double lmax = Nivå(fp.utesituasjoner[0].utestøy, "Lmax,night");
+            Assert.NotEqual(-999, lmax);
+            Assert.Equal(lmax, Nivå(fp.utesituasjoner[1].utestøy, "Lmax,night"), 6);
+        }
+
+        [Fact]
+        public void SummaryGivesFacadeAttenuationForEverySource()
+        {
+            // Road as built below, then rail on the same room at a lower outdoor level (or a
+            // higher one, if rail comes first in the configuration).
+            var b = Bygg(Grunnlag(2), out _, out var si);
+            b.DoCalc(clsInMod.UseReducedSpectrum);
+            Kilde bane = Konfig.FinnKilde("Jernbane");
+            var leq = Konfig.lovligeEnheterStøy.FinnParameter("Leq");
+            b._isUpdating = true;
+            var fpB = new Fasadepunkt(b, G(), bane);
+            var uB = new Utesituasjon(fpB, G(), Basis);
+            fpB.utesituasjoner.Add(uB);
+            b.fasadepunkt.Add(fpB);
+            uB.utestøy.FinnLeggtilStøynivå(leq, true, Konfig.kilder.IndexOf(bane) > Konfig.kilder.IndexOf(Veg) ? 40 : 200);
+            var siB = new StøyInne(si.romsituasjon, G(), bane);
+            si.romsituasjon.innestøy.Add(siB);
+            siB.lydveger.Add(new Lydveg(siB, G(), fpB, b.bygningselement[0]) { areal = Areal });
+            siB.innestøy.FinnLeggtilStøynivå(leq, true, 10);
+            b._isUpdating = false;
+            Sammendrag s = b.FinnSammendrag(Basis);
+            s.LagSammendrag();
+            var kilder = s.sammendragK.Where(k => k.kilde == Veg || k.kilde == bane).ToList();
+            Assert.Equal(2, kilder.Count);
+            Assert.All(kilder, k => Assert.NotEqual(999, k.fasadedemping));
         }
 
         [Theory]

@@ -356,6 +356,20 @@ namespace Stoybygg.Tests
             Assert.True(Sig.ErrorQueue.IsEmpty, Feil());
             Assert.Equal(new long[] { 101 }, Numre());
             Assert.Equal(enDatabredde.Liste, Sig.InModKonfig.konfig.databredde);
+
+            // Each summary attribute the advanced filter offers is a column of its table
+            using (frmSpørring frm = new frmSpørring(Sig))
+            {
+                var datatype = (ComboBox)frm.Controls.Find("cmbDatatype", true)[0];
+                var attributt = (ComboBox)frm.Controls.Find("cmbAttributt", true)[0];
+                foreach (var (tabell, felter) in new[] { ("Sammendrag", (dlgGetDBFields)Sammendrag.GetFields), ("SammendragK", SammendragK.GetFields) })
+                {
+                    datatype.SelectedItem = tabell;
+                    felter(enDatabredde.Full, out List<string> felt, out _, out _);
+                    Assert.NotEmpty(attributt.Items);
+                    Assert.All(attributt.Items.Cast<string>(), a => Assert.Contains(a, felt, StringComparer.OrdinalIgnoreCase));
+                }
+            }
         }
 
         /// <summary>

@@ -108,6 +108,14 @@ namespace Stoybygg.Tests
                 Assert.Equal(new object[] { 12.34, 7, "Hus A", new DateTime(2020, 3, 15), true }, t.Rows[0].ItemArray);
                 Assert.Equal(new object[] { -3.5, 42, "Hus B", new DateTime(1999, 12, 31), false }, t.Rows[1].ItemArray);
                 Assert.Equal("ETASJER", t.Columns[1].ColumnName);
+
+                // Integer fields, text cut to its field's width, and letters beyond ASCII.
+                rows = new List<ArrayList> { new ArrayList { 5, "Storgata 10 bakgård", "Bø", 7 } };
+                Assert.True(Geo.WriteDBF(file, new List<string> { "ID", "NAVN", "STED", "NR" },
+                    new List<string> { "I", "C", "C", "N" }, new List<string> { "", "8", "10", "3" }, rows, Q, "test"));
+                t = Geo.ReadDBF(file, Q, "test");
+                Assert.Empty(Q);
+                Assert.Equal(new object[] { 5, "Storgata", "Bø", 7 }, t.Rows[0].ItemArray);
             }
             finally { File.Delete(file); }
         }

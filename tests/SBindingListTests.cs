@@ -43,6 +43,13 @@ namespace Stoybygg.Tests
             l.ApplySort(etasjer, ListSortDirection.Descending);
             Assert.Equal("Bakken 2", liste[0].Navn);
             Assert.Equal(ListSortDirection.Descending, l.SortDirection);
+
+            // Empty cells sort first, and a column with several of them sorts without error.
+            var medTomme = new SBindingList<Rad>();
+            for (int i = 0; i < 40; i++) medTomme.Add(new Rad { Navn = i % 3 == 0 ? null : "Vei " + i % 7 });
+            ((IBindingList)medTomme).ApplySort(TypeDescriptor.GetProperties(typeof(Rad))["Navn"], ListSortDirection.Ascending);
+            Assert.Null(medTomme[0].Navn);
+            Assert.Equal("Vei 6", medTomme[39].Navn);
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace Stoybygg.Tests
             mdi.Show();
             inMod.signal.InModKonfig.mdiParent = mdi;
             inMod.GUI = new clsGUI(inMod.signal, inMod.bygninger, inMod.konstruksjoner);
+            inMod.Import = new clsImport(inMod.signal, inMod.bygninger, inMod.konstruksjoner);
             konfig = inMod.signal.InModKonfig.konfig;
         }
 
@@ -301,6 +302,26 @@ namespace Stoybygg.Tests
             sit.SelectedIndex = 0;
             Assert.Equal(new[] { "Tiltak S0", "Tiltak S1" }, b.tiltak.Select(x => x.beskrivelse).ToArray());
             Assert.Equal("Tiltak S0", tbesk.Text);
+
+            // The element "Besk A" copied to the construction database, whose "12.34" it does not
+            // replace: the copy gets the ID "12.34X"
+            string katalog = Path.Combine(Path.GetTempPath(), "konstruk_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(katalog);
+            inMod.signal.InModKonfig.oppsett.paths["Konstruk"] = katalog;
+            b.bygningselement[0].konstruksjonsId = "12.34";
+            f.konstruksjoner.Add(new Bygningselement(Id(), "00.00") { konstruksjonsId = "12.34", beskrivelse = "I databasen" });
+            faner.SelectedTab = Kontroll<TabPage>(f, "tabPageBygningselement");
+            edg.CurrentCell = edg.Rows[0].Cells["kategori"];
+            MedDialog(d =>
+            {
+                Button ok = Alle(d).OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == "OK");
+                ok?.PerformClick();
+                return ok != null;
+            }, () => Klikk(f, "KopierTilDBButton_Click"));
+            Bygningselement kopi = f.konstruksjoner.Last();
+            Assert.Equal("12.34X", kopi.konstruksjonsId);
+            Assert.Equal("Besk A", kopi.beskrivelse);
+            Directory.Delete(katalog, true);
         }
 
         [Fact]
