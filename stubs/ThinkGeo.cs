@@ -1,5 +1,6 @@
 // Stand-in for ThinkGeo.MapSuite.Core (Proj4Projection, Vertex): the library is not served here.
-// Only the members the imports (clsImport.4/.6/.7, clsimport.2) call are here. The conversion is
+// Only the members the imports (clsImport.GabMatrikkel, .HentDataFraMatrikkel,
+// .KoordinaterOgNortim, .Bakgrunnsarbeid) call are here. The conversion is
 // real: the proj4-style parameter strings are read into coordinate systems and the work is handed
 // to ProjNET (NuGet ProjNET 2.0.0). The strings are this stand-in's own, written for the codes the
 // program uses (clsCSys): ETRS89 / UTM zones 32, 33, 35 (EPSG 25832, 25833, 25835) and ETRS89

@@ -7,7 +7,7 @@ namespace Innemodul {
         ConnString,
         NetPort,
 
-        // Tilkoblingstypene ConnectToDB og GetDBDescription (clsDatabase.5.cs) skiller mellom;
+        // Tilkoblingstypene ConnectToDB og GetDBDescription (clsDatabase.Tilkobling.cs) skiller mellom;
         // hver kategori over deles i to med hver sin verdi
         Access = File,
         SQLite = 3,

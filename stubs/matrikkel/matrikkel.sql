@@ -1,6 +1,6 @@
 -- Stand-in for the national cadastre database (Matrikkelen) that "Matrikkel ▸ vask DB" and
--- "eier-vask DB" read through clsDataIO (clsImport.4 FraMatrikkel_DB, with the queries in
--- clsImport.6 HentDataFraMatrikkel and clsImport.7 HentBareKoordFraMatrikkel).
+-- "eier-vask DB" read through clsDataIO (clsImport.GabMatrikkel FraMatrikkel_DB, with the queries in
+-- clsImport.HentDataFraMatrikkel and clsImport.KoordinaterOgNortim HentBareKoordFraMatrikkel).
 -- Only the tables and columns those queries read are here: no other columns, keys or indexes.
 -- make-matrikkel.sh turns this file into an SQLite file; the "Matrikkel" path setting then names
 -- that file (see stubs/matrikkel/README.md).
