@@ -12,7 +12,7 @@ using Timer = System.Windows.Forms.Timer;
 namespace Stoybygg.Tests
 {
     /// <summary>
-    /// Innemodul core (issue 3): settings kept from one start to the next, and the stop signal as
+    /// Innemodul core: settings kept from one start to the next, and the stop signal as
     /// the I/O slot and the workers read it.
     /// </summary>
     public class CoreTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace Stoybygg.Tests
 {
     /// <summary>
-    /// The building model (issue 4), used as clsImport and clsDatabase use it: file records,
+    /// The building model, used as clsImport and clsDatabase use it: file records,
     /// merge of an imported copy, working copies, situations and the lookup tables.
     /// </summary>
     public class ModelTests
