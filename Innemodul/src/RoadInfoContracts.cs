@@ -1,4 +1,4 @@
-// Datakontraktene som veginformasjonstjenestens proxy (005_Stybygg3/src/RoadInfoService/RoadInfoService.cs,
+// Datakontraktene som veginformasjonstjenestens proxy (Støybygg_3/src/RoadInfoService/RoadInfoService.cs,
 // bygd inn i Innemodul) bruker, men som ingen kopi av proxyen har med. RoadReference og NVDBReference har
 // feltene operasjonene clsRefLink kaller trenger (LookupNVDBReferences og GetRoadReferencesForSearch);
 // de andre typene står bare i signaturene til operasjoner ingen kaller, og er derfor tomme.
