@@ -50,6 +50,12 @@ namespace Stoybygg.Tests
             ((IBindingList)medTomme).ApplySort(TypeDescriptor.GetProperties(typeof(Rad))["Navn"], ListSortDirection.Ascending);
             Assert.Null(medTomme[0].Navn);
             Assert.Equal("Vei 6", medTomme[39].Navn);
+            // Equal neighbours (empty or not) keep it sorted, both ways; without a sort it is not.
+            Assert.True(((IBindingList)medTomme).IsSorted);
+            ((IBindingList)medTomme).ApplySort(TypeDescriptor.GetProperties(typeof(Rad))["Navn"], ListSortDirection.Descending);
+            Assert.True(((IBindingList)medTomme).IsSorted);
+            ((IBindingList)medTomme).RemoveSort();
+            Assert.False(((IBindingList)medTomme).IsSorted);
         }
 
         [Fact]

@@ -36,8 +36,8 @@ namespace CommonUtils
         // sort methods
         protected override bool SupportsSortingCore { get { return true; } }
         /// <summary>
-        /// Reports sorted only if every adjacent pair is strictly in order, so equal neighbours
-        /// count as unsorted. With no sort property it reports true.
+        /// Reports sorted if a sort property is set and every adjacent pair is in order; equal
+        /// neighbours count as in order.
         /// </summary>
         protected override bool IsSortedCore
         {
@@ -55,18 +55,18 @@ namespace CommonUtils
                         int comparison;
                         // A null value orders before anything, and after anything when descending.
                         if (lhsValue == null)
-                            comparison = -1;
+                            comparison = (rhsValue == null) ? 0 : -1;
                         else if (rhsValue == null)
                             comparison = 1;
                         else
                             comparison = Comparer.Default.Compare(lhsValue, rhsValue);
                         if (this.SortDirectionCore == ListSortDirection.Descending)
                             comparison *= -1;
-                        if (comparison >= 0)
+                        if (comparison > 0)
                             return false;
                     }
                 }
-                return true;
+                return this.sortProperty != null;
             }
         }
         protected override ListSortDirection SortDirectionCore
