@@ -44,13 +44,14 @@ namespace Stoybygg.Tests
         }
 
         /// <summary>Older basis (UtvGrunnlagBlob, which has no Save): written field by field in the
-        /// order UtvGrunnlagBlob.Load reads it. One segment "S1", 50 km/h, 60 dB at 1 kHz.</summary>
-        static byte[] Grunnlag(int versjon, float natt = 100)
+        /// order UtvGrunnlagBlob.Load reads it. One segment "S1", 50 km/h, 60 dB at 1 kHz (class 2
+        /// too when it has traffic, tung).</summary>
+        static byte[] Grunnlag(int versjon, float natt = 100, float tung = 0)
         {
             var g = new UtvGrunnlagBlob(1, 3, 2, 27, 1, 1);
             var s = g.Segmentdata[0];
             s.SegmentID = "S1"; s.Parameter1[0] = "50"; s.Parameter2[0] = "Ab";
-            s.MengdeDag[0] = 750; s.MengdeKveld[0] = 150; s.MengdeNatt[0] = natt;
+            s.MengdeDag[0] = 750; s.MengdeKveld[0] = 150; s.MengdeNatt[0] = natt; s.MengdeDag[1] = tung;
             byte[] buf = new byte[4000];
             int i = 0;
             CU.PutBytesInt(buf, ref i, versjon);
@@ -64,7 +65,7 @@ namespace Stoybygg.Tests
             CU.PutBytesString(buf, ref i, s.Parameter2[0], 20);
             for (int k = 0; k < 3; k++)
                 for (int e = 0; e < 2; e++)
-                    for (int f = 0; f < 27; f++) CU.PutBytesShort(buf, ref i, (short)(k == 0 && f == B1k ? 6000 : -20000));
+                    for (int f = 0; f < 27; f++) CU.PutBytesShort(buf, ref i, (short)((k == 0 || k == 1 && tung > 0) && f == B1k ? 6000 : -20000));
             for (int f = 0; f < 27; f++) CU.PutBytesShort(buf, ref i, -20000);
             return buf.Take(i).ToArray();
         }
@@ -238,7 +239,7 @@ namespace Stoybygg.Tests
             {
                 byte[] blob = versjon == "NorCalc" ? NorCalc(50, (B1k, 60))
                             : versjon == "Versjon2" ? Grunnlag(2)
-                            : versjon == "Versjon1" ? Grunnlag(1)
+                            : versjon == "Versjon1" ? Grunnlag(1, tung: 50)
                             : new NVDBGrunnlagBlob("N1", 10000, 50, 10, 65, 60, 55, 0).Save();
                 var b = Bygg(blob, out var fp, out _);
                 b.DoCalc(clsInMod.UseReducedSpectrum);
@@ -261,7 +262,8 @@ namespace Stoybygg.Tests
                         Assert.Null(leq);
                         Assert.Null(fp.getUtvidetBeregningsgrunnlag());
                         Assert.Equal("S1", fp.sted.kldRef);
-                        Assert.NotNull(u.utestøy.FinnSpekter(enSpektertype.Leq));
+                        // Both classes with traffic count (60 dB each at 1 kHz); the empty one adds nothing.
+                        Assert.Equal(63.01, u.utestøy.FinnSpekter(enSpektertype.Leq).getSpekterverdier(true)[B1k], 2);
                         break;
                     default:          // OutCalcRoadNVDB: stored Leu − 3 dB, ÅDT unchanged
                         Assert.Equal("N1 0.0 0.999999", u._koblingsIDFromTo);

@@ -500,15 +500,17 @@ namespace Innemodul
                         fp.sted.kldRef = str;
                         fp.sted.kldRefPos = 0.5;
 
+                        Array.Clear(Leq, 0, r);
                         for (c = 0; c < e; c++)
                         {
                             blob.GetDENDistr(s, c, out Ld, out Le, out Ln);
 
-                            // Leq is overwritten for each class, so only the last class decides
-                            // the spectrum that is stored.
+                            // The classes' energies are summed; a class with no traffic has no
+                            // shares (0/0) and adds nothing.
+                            if (double.IsNaN(Ld)) continue;
                             for (h = 0; h < r; h++)
                             {
-                                Leq[h] = Ld * Math.Pow(10.0, 0.001 * blob.Delbidrag[s, c, 0, h, 0, 0]) + Le * Math.Pow(10.0, 0.001 * blob.Delbidrag[s, c, 0, h, 0, 0]) + Ln * Math.Pow(10.0, 0.001 * blob.Delbidrag[s, c, 0, h, 0, 0]);
+                                Leq[h] += Ld * Math.Pow(10.0, 0.001 * blob.Delbidrag[s, c, 0, h, 0, 0]) + Le * Math.Pow(10.0, 0.001 * blob.Delbidrag[s, c, 0, h, 0, 0]) + Ln * Math.Pow(10.0, 0.001 * blob.Delbidrag[s, c, 0, h, 0, 0]);
                             }
                         }
 
